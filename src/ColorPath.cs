@@ -8,7 +8,7 @@ public class ColorPath
 	protected Color[] _colors;
 	protected Color _color;
 
-	public ColorPath(Color[] colors)
+	public ColorPath(params Color[] colors)
 	{
 		_colors = colors;
 		_color = colors[0];

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
 
 /// <summary>
 /// Game-wide settings: build flags, balance numbers, grid layout and shared text and button styles.

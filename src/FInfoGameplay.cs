@@ -16,7 +16,7 @@ public class FInfoGameplay : FSizedContainer {
 		// block play.
 		_bg.letTouchesIfNotEnabled = true;
 		AddChild(_bg);
-		_text = new FPseudoHtmlText("helvetica48", txt, Config.textParams, 200.0f, PseudoHtmlTextAlign.center, -4.0f, this);
+		_text = new FPseudoHtmlText("helvetica48", txt, Config.textParams, 200.0f, PseudoHtmlTextAlign.Center, -4.0f, this);
 		AddChild(_text);
 		Layout();
 	}

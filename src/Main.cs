@@ -148,7 +148,7 @@ public class Main : MonoBehaviour
         string optionsStr = "Feedback";
         optionsStr += " <fbutton " + Config.htmlFButtonsGenParams + " label='Email' action='EmailFeedback' data='0'/>";
         optionsStr += " <fbutton " + Config.htmlFButtonsGenParams + " label='Form' action='FormFeedback' data='0'/>";
-        PopupManager.Instance.Show(new Popup("Alpha tests version " + 1, "<style text-scale='0.75'>You're playing an alpha test version of Mini Dungeons (maybe not final title), a game in the making since nov 2012.<br/><br/><style text-color='#FF1111'>Thank you</style> for testing, many things can change until the final release of the game, in particular thanks to your feedback.<br/><br/>Anonymous data is collected while you play the game (play duration, best scores, dungeons you die and why).<br/><br/>You can provide feedback by email at feedback@games.example or with the anonymous form I've set on google forms.</style><br/><br/>"+optionsStr, this, null, "Close"), true);
+        PopupManager.Instance.Show(new Popup("Alpha tests version " + 1, "<style text-scale='0.75'>You're playing an alpha test version of Mini Dungeons (maybe not final title), a game in the making since nov 2012.<br/><br/><style text-color='#FF1111'>Thank you</style> for testing, many things can change until the final release of the game, in particular thanks to your feedback.<br/><br/>Anonymous data is collected while you play the game (play duration, best scores, dungeons you die and why).<br/><br/>You can provide feedback by email at feedback@games.example or with the anonymous form I've set on google forms.</style><br/><br/>"+optionsStr, this, null, "Close", null, null, null, null), true);
     }
     public void EmailFeedback(object data)
     {

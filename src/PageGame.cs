@@ -1369,9 +1369,9 @@ public class PageGame : Page, FSingleTouchableInterface
 			config.floatProp("scale", _gridBg.GetLosangesSize() / _losangePopupOverlay.width, false);
 			config.onComplete(HandleLosangeOverlayHidden);
 			config.setEaseType(GoEaseType.SineOut);
-			_losangeTween = Go.to(_losangePopupOverlay, 0.17f, config);
+			_losangeOverlayTween = Go.to(_losangePopupOverlay, 0.17f, config);
 
-			_losangePopup = null;
+			_losangePopupOverlay = null;
 		}
 
 		if(_veil != null) {

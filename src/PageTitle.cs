@@ -93,6 +93,7 @@ public class PageTitle : Page {
 	}
 	
 	protected void ShowTapToProceed() {
+		FxUtils.FadeIn(_proceedLabel, 0.5f);
 		Futile.instance.StartDelayedCallback(HandleAutoProceed, 1.25f);
 	}
 	

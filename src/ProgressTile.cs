@@ -24,7 +24,7 @@ public class ProgressTile : GridTile
 		CreateViewHierarchy();
 
 
-        TutoManager.instance.RequestShowTutoEndOfTurn(TutoType.Combine , this);
+        TutoManager.instance.RequestShowTutoEndOfTurn(TutoType.Combine , this, Vector2.zero, null);
 	}
 
 	protected int MergeValue()
