@@ -1,0 +1,10 @@
+/// <summary>
+/// State of an FDoor transition.
+/// </summary>
+public enum FDoorState
+{
+	Opened,
+	Opening,
+	Closed,
+	Closing
+}

@@ -1,0 +1,24 @@
+// Stand-in for GoKit's GoEaseType: the easing curves a tween can follow (see GoEasing).
+/// <summary>Easing curve of a tween, applied to its progress.</summary>
+public enum GoEaseType
+{
+    Linear,
+    SineIn,
+    SineOut,
+    SineInOut,
+    QuadIn,
+    QuadOut,
+    QuadInOut,
+    QuartIn,
+    QuartOut,
+    QuartInOut,
+    ExpoIn,
+    ExpoOut,
+    ExpoInOut,
+    BackIn,
+    BackOut,
+    BackInOut,
+    ElasticIn,
+    ElasticOut,
+    ElasticInOut
+}
