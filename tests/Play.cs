@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -16,7 +17,7 @@ public static class Play
     /// <summary>Builds the scene with an empty save folder and starts capturing the printed lines.</summary>
     public static void Start(string saveFolder = null)
     {
-        string folder = saveFolder ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        string folder = saveFolder ?? NewSaveFolder();
         Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder);
         _out = new StringWriter();
         Console.SetOut(_out);
@@ -32,6 +33,31 @@ public static class Play
             ScriptPlayer.Command(line);
         }
         return _out.ToString();
+    }
+
+    /// <summary>
+    /// A new start of the game: the player in a process of its own, reading the script from its
+    /// standard input, with that save folder. Returns what it printed.
+    /// </summary>
+    public static string Run(string saveFolder, params string[] lines)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+        info.RedirectStandardInput = true;
+        info.RedirectStandardOutput = true;
+        info.Environment["GAME_DATA_PATH"] = saveFolder;
+        using (Process player = Process.Start(info))
+        {
+            player.StandardInput.Write(string.Join("\n", lines) + "\n");
+            player.StandardInput.Close();
+            string printed = player.StandardOutput.ReadToEnd();
+            player.WaitForExit();
+            return printed;
+        }
+    }
+
+    public static string NewSaveFolder()
+    {
+        return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
     }
 
     public static string Screen()

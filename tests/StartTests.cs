@@ -5,19 +5,16 @@ public class StartTests
     [Fact]
     public void TitleThenTapShowsTheGamePageWithTheHeroAndTheFirstTutorial()
     {
-        Play.Start();
-        string printed = Play.Do("wait 2");
-        Assert.Contains("music: dungeonintro0", printed);
-        Assert.Contains("Anim-logo_0024_Image-12", Play.Screen());
-        Play.Do("wait 3.8");
-        Assert.Contains("\"Tap to proceed\"", Play.Screen());
-
-        Play.Do("tap 0 0", "wait 3");
-        string screen = Play.Screen();
-        Assert.StartsWith("PageGame", screen);
-        Assert.Contains("GridBg", screen);
-        Assert.Contains("CharacterTile", screen);
-        Assert.Contains("FSpeechBubble", screen);
-        Assert.Contains("\"Welcome\"", screen);
+        string printed = Play.Run(Play.NewSaveFolder(), "wait 2", "dump", "wait 3.8", "dump", "tap 0 0", "wait 3", "dump");
+        string[] screens = printed.Split("PageTitle (");
+        Assert.Contains("music: dungeonintro0", screens[0]);
+        Assert.Contains("Anim-logo_0024_Image-12", screens[1]);
+        Assert.DoesNotContain("\"Tap to proceed\"", screens[1]);
+        Assert.Contains("\"Tap to proceed\"", screens[2]);
+        string game = printed.Substring(printed.IndexOf("PageGame ("));
+        Assert.Contains("GridBg", game);
+        Assert.Contains("CharacterTile", game);
+        Assert.Contains("FSpeechBubble", game);
+        Assert.Contains("\"Welcome\"", game);
     }
 }
