@@ -44,9 +44,10 @@ public class HealthTile : ProgressTile
 
 	public override void MergeActionOnCharacter(CharacterTile tile)
 	{
-		// The maximum is raised first, so the heal can fill the new room.
+		// The maximum is raised first, so the heal can fill the new room. Only the hero's: an
+		// enemy's maximum is its kind's life, which a merge or a downgrade sets back.
 		int level = ImproveMaxLifeLevel();
-		if (level >= 0)
+		if (level >= 0 && tile.type1 == 0)
 		{
 			tile.ImproveMaxLife(level);
 		}

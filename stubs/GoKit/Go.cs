@@ -88,8 +88,12 @@ public class Go : MonoBehaviour
     void Update()
     {
         float dt = Time.deltaTime;
-        foreach (AbstractGoTween tween in _tweens.ToArray())
+        // Newest first, as GoKit does: of two tweens started in a row that end together, the second
+        // has ended when the first one's onComplete runs (FDoor's leaves, whose handler cancels both).
+        AbstractGoTween[] running = _tweens.ToArray();
+        for (int i = running.Length - 1; i >= 0; i--)
         {
+            AbstractGoTween tween = running[i];
             if (!tween.isDestroyed && !tween.isComplete && _tweens.Contains(tween))
             {
                 tween.Advance(dt);

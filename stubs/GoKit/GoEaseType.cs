@@ -6,19 +6,12 @@ public enum GoEaseType
     SineIn,
     SineOut,
     SineInOut,
-    QuadIn,
     QuadOut,
-    QuadInOut,
     QuartIn,
     QuartOut,
-    QuartInOut,
     ExpoIn,
     ExpoOut,
-    ExpoInOut,
     BackIn,
     BackOut,
-    BackInOut,
-    ElasticIn,
-    ElasticOut,
-    ElasticInOut
+    ElasticOut
 }

@@ -13,21 +13,14 @@ internal static class GoEasing
             case GoEaseType.SineIn: return 1f - (float)Math.Cos(t * Math.PI * 0.5);
             case GoEaseType.SineOut: return (float)Math.Sin(t * Math.PI * 0.5);
             case GoEaseType.SineInOut: return 0.5f - 0.5f * (float)Math.Cos(t * Math.PI);
-            case GoEaseType.QuadIn: return PowerIn(t, 2);
             case GoEaseType.QuadOut: return 1f - PowerIn(1f - t, 2);
-            case GoEaseType.QuadInOut: return InOut(t, 2);
             case GoEaseType.QuartIn: return PowerIn(t, 4);
             case GoEaseType.QuartOut: return 1f - PowerIn(1f - t, 4);
-            case GoEaseType.QuartInOut: return InOut(t, 4);
             case GoEaseType.ExpoIn: return ExpoIn(t);
             case GoEaseType.ExpoOut: return 1f - ExpoIn(1f - t);
-            case GoEaseType.ExpoInOut: return t < 0.5f ? 0.5f * ExpoIn(2f * t) : 1f - 0.5f * ExpoIn(2f - 2f * t);
             case GoEaseType.BackIn: return BackIn(t);
             case GoEaseType.BackOut: return 1f - BackIn(1f - t);
-            case GoEaseType.BackInOut: return t < 0.5f ? 0.5f * BackIn(2f * t) : 1f - 0.5f * BackIn(2f - 2f * t);
-            case GoEaseType.ElasticIn: return 1f - ElasticOut(1f - t);
             case GoEaseType.ElasticOut: return ElasticOut(t);
-            case GoEaseType.ElasticInOut: return t < 0.5f ? 0.5f - 0.5f * ElasticOut(1f - 2f * t) : 0.5f + 0.5f * ElasticOut(2f * t - 1f);
             default: return t;
         }
     }
@@ -35,11 +28,6 @@ internal static class GoEasing
     static float PowerIn(float t, int power)
     {
         return (float)Math.Pow(t, power);
-    }
-
-    static float InOut(float t, int power)
-    {
-        return t < 0.5f ? 0.5f * PowerIn(2f * t, power) : 1f - 0.5f * PowerIn(2f - 2f * t, power);
     }
 
     /// <summary>2^(10(t-1)), exactly 0 at t = 0.</summary>

@@ -43,10 +43,10 @@ namespace UnityEngine
         {
         }
 
-        /// <summary>Asks the player to stop: FrameLoop.hasQuit becomes true.</summary>
+        /// <summary>Asks the player to stop: at the end of the frame, OnApplicationQuit and FrameLoop.hasQuit.</summary>
         public static void Quit()
         {
-            FrameLoop.hasQuit = true;
+            FrameLoop.quitAsked = true;
         }
     }
 }

@@ -14,8 +14,11 @@ namespace UnityEngine
     {
         public const float FrameDuration = 1f / 60f;
 
-        /// <summary>Set by Quit and by Application.Quit.</summary>
+        /// <summary>Set by Quit, which Application.Quit asks for at the end of the frame.</summary>
         public static bool hasQuit;
+
+        /// <summary>Set by Application.Quit: as Unity does, OnApplicationQuit follows at the end of the frame.</summary>
+        internal static bool quitAsked;
 
         static readonly List<GameObject> _gameObjects = new List<GameObject>();
         static readonly List<Component> _components = new List<Component>();
@@ -40,6 +43,7 @@ namespace UnityEngine
             Social.Reset();
             PlayerPrefs.Forget();
             hasQuit = false;
+            quitAsked = false;
         }
 
         /// <summary>One frame of 1/60 s.</summary>
@@ -66,6 +70,7 @@ namespace UnityEngine
             }
 
             Input.EndFrame();
+            if (quitAsked && !hasQuit) Quit();
         }
 
         /// <summary>Runs frames until that much Time has passed (at least one frame when seconds > 0).</summary>

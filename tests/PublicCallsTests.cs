@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Calls that nothing in the game makes, made on a running game.</summary>
+public class PublicCallsTests
+{
+    [Fact]
+    public void TestsWarningPopupOpensTheFeedbackAddressesAndCloseClosesIt()
+    {
+        Play.ToGame();
+        Main.instance.TestsWarning();
+        Play.Do("wait 1");
+        Popup popup = PopupManager.Instance.TopPopup();
+        FContainer popups = Main.instance.popupsContainer;
+
+        Assert.Contains("\"Alpha tests version 1\"", Play.Screen());
+        Assert.IsType<Veil>(popups.GetChildAt(popups.GetChildIndex(popup) - 1));
+        Assert.Contains("url: mailto:feedback@games.example?Subject=MiniDungeons%20v1%20feedback", Tap(popup, "Email"));
+        Assert.Contains("url: https://docs.google.com/forms/d/FORM_ID/viewform", Tap(popup, "Form"));
+        Assert.Same(popup, PopupManager.Instance.TopPopup());
+
+        Tap(popup, "Close");
+        Play.Do("wait 1");
+        Assert.NotSame(popup, PopupManager.Instance.TopPopup());
+        Assert.Null(popup.container);
+    }
+
+    [Fact]
+    public void DoorClosesThenThePageChangesThenItOpensAndContinueChangesThePageAtOnce()
+    {
+        Play.ToGame();
+        Main.instance.DoorToPage(PageType.PageTitle, false);
+        Play.Do("wait 0.7");
+        FDoor door = Nodes(Futile.stage).OfType<FDoor>().Single();
+
+        // Both leaves meet at the centre.
+        Assert.Equal(-Futile.screen.halfWidth * 0.5f, door.GetChildAt(0).x, 1);
+        Assert.Equal(Futile.screen.halfWidth * 0.5f, door.GetChildAt(1).x, 1);
+        Assert.IsType<PageGame>(Main.instance.currentPage);
+        Play.Do("wait 1");
+        Assert.IsType<PageTitle>(Main.instance.currentPage);
+        Play.Do("wait 1.5");
+        Assert.Null(door.container);
+
+        Main.instance.DoorToPage(PageType.PageGame, false);
+        Play.Do("wait 0.25");
+        Main.instance.DoorToPageTransitionContinue();
+        Assert.IsType<PageGame>(Main.instance.currentPage);
+        Play.Do("wait 1");
+        Assert.Empty(Nodes(Futile.stage).OfType<FDoor>());
+    }
+
+    [Fact]
+    public void TestPageTapStartsItsPostProcessingTestAndBackGoesToTheTitle()
+    {
+        Play.ToGame();
+        Main.instance.GoToPage(PageType.PageTest);
+        Play.Do("wait 0.5");
+        Assert.IsType<PageTest>(Main.instance.currentPage);
+        Assert.Contains("FSprite Images/colorgrid", Play.Screen());
+
+        // Each tap runs the next effect where it landed: wave, then impact.
+        Play.Do("tap 30 40");
+        Assert.Equal(new Vector2(30f, 40f), WaveExploPostProcessing.Get(false).center);
+        Assert.True(WaveExploPostProcessing.Get(false).enabled);
+        Play.Do("tap -30 -40");
+        Assert.Equal(new Vector2(-30f, -40f), ImpactPostProcessing.Get().center);
+
+        Tap(Main.instance.currentPage, "BACK");
+        Play.Do("wait 1.5");
+        Assert.IsType<PageTitle>(Main.instance.currentPage);
+    }
+
+    [Fact]
+    public void TestPageTestMethodsBuildTheWidgetsThatKeepUpdating()
+    {
+        Play.ToGame();
+        Main.instance.GoToPage(PageType.PageTest);
+        Play.Do("wait 0.5");
+        foreach (MethodInfo method in typeof(PageTest).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        {
+            if (!method.Name.StartsWith("Test")) continue;
+            ParameterInfo[] parameters = method.GetParameters();
+            object arg = parameters.Length == 0 ? null : parameters[0].ParameterType == typeof(FShader) ? FShader.Basic : (object)new Vector2(5f, 5f);
+            method.Invoke(Main.instance.currentPage, arg == null ? null : new[] { arg });
+        }
+        string printed = Play.Do("wait 0.5", "dump", "wait 3", "dump");
+
+        foreach (string widget in new[] { "FTimer", "FLivesBar", "FInfo", "FInfoStack", "FLabelCounter", "DizzyStars", "FEndlessScroll", "FSunRaysBouquet", "FDoor" })
+        {
+            Assert.Matches("\n *" + widget + " \\(", printed);
+        }
+        Assert.Contains("HandleChainCompleted", printed);
+        Assert.Contains("FLabel \"1000\"", printed.Substring(printed.LastIndexOf("PageTest (")));
+        while (PopupManager.Instance.TopPopup() != null) PopupManager.Instance.HideTopPopup();
+        ContextualPopupManager.Instance.Hide();
+    }
+
+    [Fact]
+    public void RewindModeShowsItsVeilAndButtonsAndRewindMoreRewindsTheSavedSessionOneTurn()
+    {
+        Play.ToGame();
+        GameSessionData session = GenericProgressData.Instance.currentGameSession;
+        // Saved turns 2 (day), 3 and 4 (night): one rewind goes back to the start of the night.
+        for (int turn = 2; turn <= 4; turn++)
+        {
+            session.turns = turn;
+            session.dayCountdown = turn >= 3 ? -1 : 5;
+            Main.instance.TrySaving();
+        }
+        int rewinds = session.rewindCount;
+
+        PageGame.nextPageRewindMode = true;
+        Main.instance.FadeToPage(PageType.PageGame, true);
+        Play.Do("wait 2");
+        ContextualPopupManager.Instance.Hide();
+        PageGame page = (PageGame)Main.instance.currentPage;
+        string screen = Play.Screen();
+        Assert.True(page.rewindMode);
+        Assert.Single(Nodes(page).OfType<Veil>());
+        Assert.Contains("FLabel \"I'm fine\"", screen);
+
+        // Both buttons sit at the centre, "I'm fine" in front: "Rewind more" shows past its sides.
+        FSliceButton more = Nodes(page).OfType<FSliceButton>().Single(b => b.labelA != null && b.labelA.text == "Rewind more");
+        Assert.Contains("sound: rewind0", Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", more.x + more.hitRect.xMax - 2f, more.y)));
+        GameSessionData rewound = GenericProgressData.Instance.currentGameSession;
+        Assert.Equal(3, rewound.turns);
+        Assert.Equal(rewinds + 1, rewound.rewindCount);
+
+        // Nothing is left to rewind: the next page plays normally.
+        Play.Do("wait 2");
+        Assert.False(((PageGame)Main.instance.currentPage).rewindMode);
+        Assert.DoesNotContain("\"Rewind more\"", Play.Screen());
+    }
+
+    [Fact]
+    public void SocialProductGivesOneCreditUntilDoneForThirtyDaysAndAlwaysOpensItsAddress()
+    {
+        Play.Start();
+        int credits = ProductsManager.Instance.credits;
+        List<SocialProduct> products = SocialProductsManager.Instance.GetProducts(true);
+        Assert.Equal(4, products.Count);
+
+        foreach (SocialProduct product in products)
+        {
+            Assert.Equal("url: " + product.actionUrl, Printed(product.DoAction));
+        }
+        Assert.Equal(credits + 4, ProductsManager.Instance.credits);
+        Assert.True(SocialProductsManager.Instance.IsAllDone());
+        Assert.Equal("Done", products[0].RewardOrDoneText());
+
+        Assert.Equal("url: " + products[0].actionUrl, Printed(products[0].DoAction));
+        Assert.Equal(credits + 4, ProductsManager.Instance.credits);
+
+        PlayerPrefs.SetFloat("soc_time_" + products[0].title, (float)TimeUtils.DateTimeToUnixTimestamp() - 2600000f);
+        Assert.Equal("+1 credit", products[0].RewardOrDoneText());
+        products[0].DoAction();
+        Assert.Equal(credits + 5, ProductsManager.Instance.credits);
+    }
+
+    [Fact]
+    public void DynamicBackgroundGoesThroughDayNightWeatherScrollDungeonAndResize()
+    {
+        Play.ToGame();
+        DynamicBackground bg = new DynamicBackground(Futile.screen.width, Futile.screen.height, Main.instance.currentPage);
+        Main.instance.currentPage.AddChild(bg);
+        bg.dayProgress = 0.2f;
+        Assert.Contains("FSprite soleil ", Play.Do("wait 0.5", "dump"));
+        bg.dayProgress = 0.8f;
+        bg.weather = WeatherType.Bad;
+        bg.Scroll(2000f);
+        string night = Play.Do("wait 3", "dump");
+        Assert.Contains("FSprite demi_lune ", night);
+        Assert.DoesNotContain("FSprite soleil ", night);
+        Assert.Contains("FSprite nuages/nuage5 ", night);
+
+        bg.weather = WeatherType.Good;
+        bg.modeDungeon = true;
+        bg.Resize(480f, 320f);
+        string dungeon = Play.Do("wait 2", "dump");
+        Assert.Contains("FSubSprite Images/mur ", dungeon);
+        Assert.DoesNotContain("nuages/nuage5", dungeon);
+        Assert.DoesNotContain("demi_lune ", dungeon);
+    }
+
+    static string Tap(FContainer root, string label)
+    {
+        Vector2 at = Nodes(root).OfType<FLabel>().First(l => l.text == label).LocalToGlobal(Vector2.zero);
+        return Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y));
+    }
+
+    static string Printed(Action action)
+    {
+        TextWriter old = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        action();
+        Console.SetOut(old);
+        return printed.ToString().Trim();
+    }
+
+    static IEnumerable<FNode> Nodes(FContainer container)
+    {
+        for (int i = 0; i < container.GetChildCount(); i++)
+        {
+            FNode node = container.GetChildAt(i);
+            yield return node;
+            if (node is FContainer) foreach (FNode child in Nodes((FContainer)node)) yield return child;
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Issue 8, job 7: the game saves after every turn and on quit, and the next start resumes the
+/// same board.
+/// </summary>
+public class SaveTests
+{
+    /// <summary>The grid and its background (kills, moon) of the last screen dump, sorted.</summary>
+    static List<string> Board(string printed)
+    {
+        string[] lines = printed.Substring(printed.LastIndexOf("PageGame (")).Split('\n');
+        List<string> board = new List<string>();
+        bool inBoard = false;
+        foreach (string line in lines.Skip(1))
+        {
+            if (!line.StartsWith("   "))
+            {
+                inBoard = line.StartsWith("  Grid (") || line.StartsWith("  GridBg (");
+                if (!line.StartsWith("  "))
+                {
+                    break;
+                }
+            }
+            // The losange sprites show day on a first start even at night (left as found).
+            if (inBoard && !line.Contains("grid_losange_"))
+            {
+                board.Add(line);
+            }
+        }
+        board.Sort();
+        return board;
+    }
+
+    [Fact]
+    public void NextStartResumesTheBoardLeftAtQuit()
+    {
+        string folder = Play.NewSaveFolder();
+        string first = Play.Run(folder, "wait 2", "tap 0 0", "wait 3", "key LeftArrow", "wait 1", "key UpArrow", "wait 1",
+            "key RightArrow", "wait 1", "key DownArrow", "wait 1", "key LeftArrow", "wait 2", "dump");
+        string second = Play.Run(folder, "wait 2", "tap 0 0", "wait 3", "dump");
+
+        List<string> board = Board(first);
+        Assert.True(board.Count(l => l.Contains("Tile (")) >= 2, string.Join("\n", board));
+        Assert.Equal(board, Board(second));
+    }
+
+    [Fact]
+    public void EveryTurnEndSavesTheSessionThatTheNextReadGivesBack()
+    {
+        PageGame page = GameOverTests.FreshGame();
+        Grid grid = GameOverTests.GridOf(page);
+        GameSessionData session = GenericProgressData.Instance.currentGameSession;
+        int turns = session.turns;
+        foreach (string key in new[] { "LeftArrow", "UpArrow", "RightArrow", "DownArrow" })
+        {
+            Play.Do("key " + key, "wait 1");
+            Assert.False(grid.TurnPending());
+
+            GameSessionData saved = new GameSessionData(session.sessionId);
+            Assert.Equal(session.turns, saved.turns);
+            Assert.Equal(session.dayCountdown, saved.dayCountdown);
+            Assert.Equal(session.enemyCountdown, saved.enemyCountdown);
+            Assert.Equal(grid.tiles.Select(t => t == null ? "" : t.GetType().Name + t.type1 + "@" + t.r + t.c),
+                saved.tiles.Select(t => t == null ? "" : t.GetType().Name + t.type1 + "@" + t.r + t.c));
+        }
+        Assert.True(session.turns > turns);
+    }
+}
