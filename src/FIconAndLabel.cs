@@ -34,7 +34,6 @@ public class FIconAndLabel : FSizedContainer
 
     public string text
     {
-        get { return _label.text; }
         set
         {
             _label.text = value;

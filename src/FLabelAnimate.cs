@@ -25,11 +25,6 @@ public class FLabelAnimate : FLabel
     public new string text
     {
         get { return _fullText; }
-        set
-        {
-            _fullText = value == null ? string.Empty : value;
-            UpdateVisibleText();
-        }
     }
 
     /// <summary>

@@ -11,10 +11,6 @@ public class FLayoutContainer : FSizedContainer
     private bool _layoutParentPending;
     private Futile _layoutFutile;
 
-    public FLayoutContainer()
-    {
-    }
-
     /// <summary>
     /// Places the children. Returns true when the size of this container changed.
     /// </summary>

@@ -11,8 +11,8 @@ public class FScrollButton : FButton
     protected bool _dragged;
     protected FScrollContainer _scrollContainer;
 
-    public FScrollButton(string upElementName, string downElementName = null, string overElementName = null, string clickSoundName = null) :
-    base(upElementName, downElementName, overElementName, clickSoundName)
+    public FScrollButton(string upElementName, string downElementName) :
+    base(upElementName, downElementName)
     {
     }
 

@@ -61,9 +61,10 @@ public class FScrollContainer : FSizedContainer, FSingleTouchableInterface
     /// <summary>
     /// Sets the size of the view and keeps the content within the new limits.
     /// </summary>
-    public override void SetSize(float width, float height)
+    public void SetSize(float width, float height)
     {
-        base.SetSize(width, height);
+        _width = width;
+        _height = height;
         Clamp();
     }
 

@@ -10,10 +10,6 @@ public class FSizedContainer : FContainer
 
     public int tag;
 
-    public FSizedContainer()
-    {
-    }
-
     public virtual float width
     {
         get { return _width; }
@@ -24,11 +20,5 @@ public class FSizedContainer : FContainer
     {
         get { return _height; }
         set { _height = value; }
-    }
-
-    public virtual void SetSize(float width, float height)
-    {
-        _width = width;
-        _height = height;
     }
 }

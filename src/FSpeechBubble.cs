@@ -74,7 +74,6 @@ public class FSpeechBubble : FSizedContainer
     /// </summary>
     public FNodeFollower nodeFollower
     {
-        get { return _nodeFollower; }
         set
         {
             if(_nodeFollower != null && _nodeFollower != value)
@@ -83,11 +82,6 @@ public class FSpeechBubble : FSizedContainer
             }
             _nodeFollower = value;
         }
-    }
-
-    public override void SetSize(float width, float height)
-    {
-        SetSizeAndPointer(width, height, _pointer, _pointerMargin);
     }
 
     /// <summary>

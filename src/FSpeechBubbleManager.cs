@@ -29,9 +29,6 @@ public class FSpeechBubbleManager
     /// </summary>
     public float defaultPointerLength = 10f;
 
-    private bool _hasDefaultVisibleArea;
-    private Rect _defaultVisibleArea;
-
     public static FSpeechBubbleManager Instance
     {
         get
@@ -45,22 +42,13 @@ public class FSpeechBubbleManager
     }
 
     /// <summary>
-    /// Area (stage coordinates) bubbles are kept in; the whole screen unless set.
+    /// Area (stage coordinates) bubbles are kept in: the whole screen.
     /// </summary>
     public Rect defaultVisibleArea
     {
         get
         {
-            if(_hasDefaultVisibleArea)
-            {
-                return _defaultVisibleArea;
-            }
             return new Rect(-Futile.screen.halfWidth, -Futile.screen.halfHeight, Futile.screen.width, Futile.screen.height);
-        }
-        set
-        {
-            _defaultVisibleArea = value;
-            _hasDefaultVisibleArea = true;
         }
     }
 

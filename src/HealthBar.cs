@@ -14,13 +14,11 @@ public class HealthBar : FContainer
 	protected FSprite _frame;
 	protected FSprite _fill;
 	protected float _width;
-	protected float _height;
 	protected float _percentage = -1f;
 
 	public HealthBar(float borderX, float borderY, float width, float height, float percentage)
 	{
 		_width = width;
-		_height = height;
 
 		_frame = new FSprite("Futile_White");
 		_frame.color = FRAME_COLOR;

@@ -35,19 +35,13 @@ public static class SizedContainerUtils
     }
 
     /// <summary>
-    /// Unscaled size of a node whose content is centred on its origin: a sized container, a pseudo
-    /// html text, a label or a sprite; zero for other nodes.
+    /// Unscaled size of a node whose content is centred on its origin: a pseudo html text; zero for
+    /// other nodes.
     /// </summary>
     internal static Vector2 SizeOf(FNode node)
     {
-        FSizedContainer sized = node as FSizedContainer;
-        if(sized != null) return new Vector2(sized.width, sized.height);
         FPseudoHtmlText text = node as FPseudoHtmlText;
         if(text != null) return new Vector2(text.width, text.height);
-        FLabel label = node as FLabel;
-        if(label != null) return new Vector2(label.textRect.width, label.textRect.height);
-        FSprite sprite = node as FSprite;
-        if(sprite != null) return new Vector2(sprite.textureRect.width, sprite.textureRect.height);
         return Vector2.zero;
     }
 }

@@ -18,12 +18,4 @@ public class FAtlasElement
         this.atlas = atlas;
         sourceSize = new Vector2(width, height);
     }
-
-    /// <summary>
-    /// The element's rectangle, origin at its bottom-left corner.
-    /// </summary>
-    public Rect sourceRect
-    {
-        get { return new Rect(0f, 0f, sourceSize.x, sourceSize.y); }
-    }
 }

@@ -52,7 +52,7 @@ public class FAtlasManager
     /// </summary>
     public FFont LoadFont(string name, string elementName, string configPath, float offsetX, float offsetY)
     {
-        FFont font = new FFont(name, elementName, configPath, offsetX, offsetY);
+        FFont font = new FFont();
         _fontsByName[name] = font;
         return font;
     }
@@ -65,11 +65,6 @@ public class FAtlasManager
         FAtlasElement element;
         if (elementName != null && _elementsByName.TryGetValue(elementName, out element)) return element;
         throw new FutileException("Couldn't find element named '" + elementName + "'");
-    }
-
-    public bool DoesContainElementWithName(string elementName)
-    {
-        return elementName != null && _elementsByName.ContainsKey(elementName);
     }
 
     /// <summary>

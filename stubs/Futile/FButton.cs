@@ -9,7 +9,6 @@ public class FButton : FContainer, FSingleTouchableInterface
     protected FSprite _sprite;
     protected FAtlasElement _upElement;
     protected FAtlasElement _downElement;
-    protected FAtlasElement _overElement;
     protected string _soundName;
     protected Color _upColor = Color.white;
     protected Color _downColor = Color.white;
@@ -27,14 +26,13 @@ public class FButton : FContainer, FSingleTouchableInterface
     public event Action<FButton> SignalRelease;
 
     /// <summary>
-    /// A null down element shows the up element when pressed; the over element is kept but there
-    /// is no hovering; a null sound plays nothing.
+    /// A null down element shows the up element when pressed; the over element is not used (there
+    /// is no hovering); a null sound plays nothing.
     /// </summary>
     public FButton(string upElementName, string downElementName = null, string overElementName = null, string soundName = null)
     {
         _upElement = Futile.atlasManager.GetElementWithName(upElementName);
         _downElement = downElementName != null ? Futile.atlasManager.GetElementWithName(downElementName) : _upElement;
-        _overElement = overElementName != null ? Futile.atlasManager.GetElementWithName(overElementName) : null;
         _soundName = soundName;
 
         _sprite = new FSprite(_upElement);
@@ -79,7 +77,6 @@ public class FButton : FContainer, FSingleTouchableInterface
     {
         if (upElementName != null) _upElement = Futile.atlasManager.GetElementWithName(upElementName);
         if (downElementName != null) _downElement = Futile.atlasManager.GetElementWithName(downElementName);
-        if (overElementName != null) _overElement = Futile.atlasManager.GetElementWithName(overElementName);
         _sprite.element = _isTouchDown ? _downElement : _upElement;
         UpdateHitRect();
     }

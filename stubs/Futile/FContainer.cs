@@ -18,24 +18,15 @@ public class FContainer : FNode
     /// </summary>
     public void AddChild(FNode node)
     {
-        AddChildAtIndex(node, _childNodes.Count);
-    }
-
-    /// <summary>
-    /// Inserts the node at the index (clamped); index 0 is drawn behind the others.
-    /// </summary>
-    public void AddChildAtIndex(FNode node, int index)
-    {
         if (node == null) throw new FutileException("FContainer.AddChild: the node is null");
         if (node == this) throw new FutileException("FContainer.AddChild: a container cannot hold itself");
         if (node.container == this)
         {
-            MoveChildToIndex(node, index);
+            MoveChildToIndex(node, _childNodes.Count);
             return;
         }
         if (node.container != null) node.container.RemoveChild(node);
-        index = Math.Max(0, Math.Min(index, _childNodes.Count));
-        _childNodes.Insert(index, node);
+        _childNodes.Add(node);
         node.SetContainer(this);
         if (_isOnStage) node.HandleAddedToStage();
     }

@@ -12,21 +12,6 @@ public class FFont
     /// </summary>
     public const float CHAR_WIDTH = LINE_HEIGHT * 0.5f;
 
-    public readonly string name;
-    public readonly string elementName;
-    public readonly string configPath;
-    public readonly float offsetX;
-    public readonly float offsetY;
-
-    public FFont(string name, string elementName, string configPath, float offsetX, float offsetY)
-    {
-        this.name = name;
-        this.elementName = elementName;
-        this.configPath = configPath;
-        this.offsetX = offsetX;
-        this.offsetY = offsetY;
-    }
-
     public float lineHeight
     {
         get { return LINE_HEIGHT; }

@@ -8,7 +8,6 @@ using UnityEngine;
 public class FLabel : FNode
 {
     protected FFont _font;
-    protected string _fontName;
     protected string _text;
     protected FTextParams _textParams;
     protected Color _color = Color.white;
@@ -25,7 +24,6 @@ public class FLabel : FNode
     /// </summary>
     public FLabel(string fontName, string text, FTextParams textParams)
     {
-        _fontName = fontName;
         _font = Futile.atlasManager.GetFontWithName(fontName);
         _textParams = textParams ?? new FTextParams();
         _text = text ?? string.Empty;
@@ -44,27 +42,10 @@ public class FLabel : FNode
         }
     }
 
-    public FTextParams textParams
-    {
-        get { return _textParams; }
-    }
-
     public virtual Color color
     {
         get { return _color; }
         set { _color = value; }
-    }
-
-    public float anchorX
-    {
-        get { return _anchorX; }
-        set { _anchorX = value; UpdateTextRect(); }
-    }
-
-    public float anchorY
-    {
-        get { return _anchorY; }
-        set { _anchorY = value; UpdateTextRect(); }
     }
 
     /// <summary>

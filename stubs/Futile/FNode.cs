@@ -15,7 +15,6 @@ public class FNode
     protected bool _isVisible = true;
     protected bool _isOnStage = false;
     protected FContainer _container = null;
-    protected FStage _stage = null;
     protected bool _isSingleTouchEnabled = false;
 
     /// <summary>
@@ -100,17 +99,6 @@ public class FNode
     public bool isOnStage
     {
         get { return _isOnStage; }
-    }
-
-    public FStage stage
-    {
-        get { return _stage; }
-    }
-
-    public void SetPosition(float newX, float newY)
-    {
-        _x = newX;
-        _y = newY;
     }
 
     public void SetPosition(Vector2 position)
@@ -230,27 +218,18 @@ public class FNode
         if (_isOnStage) RegisterSingleTouch();
     }
 
-    public void DisableSingleTouch()
-    {
-        if (!_isSingleTouchEnabled) return;
-        _isSingleTouchEnabled = false;
-        if (_isOnStage) UnregisterSingleTouch();
-    }
-
     /// <summary>
     /// Called by the container. Not called again on a node already on the stage.
     /// </summary>
     public virtual void HandleAddedToStage()
     {
         _isOnStage = true;
-        _stage = _container != null ? _container.stage : null;
         if (_isSingleTouchEnabled) RegisterSingleTouch();
     }
 
     public virtual void HandleRemovedFromStage()
     {
         _isOnStage = false;
-        _stage = null;
         if (_isSingleTouchEnabled) UnregisterSingleTouch();
     }
 

@@ -46,12 +46,8 @@ public class FParticleDefinition
     /// <summary>
     /// Throws FutileException for an element name no loaded atlas holds.
     /// </summary>
-    public FParticleDefinition(string elementName) : this(Futile.atlasManager.GetElementWithName(elementName))
+    public FParticleDefinition(string elementName)
     {
-    }
-
-    public FParticleDefinition(FAtlasElement element)
-    {
-        this.element = element;
+        element = Futile.atlasManager.GetElementWithName(elementName);
     }
 }

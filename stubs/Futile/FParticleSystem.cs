@@ -38,11 +38,6 @@ public class FParticleSystem : FNode
         _maxParticleCount = Math.Max(1, maxParticleCount);
     }
 
-    public int maxParticleCount
-    {
-        get { return _maxParticleCount; }
-    }
-
     /// <summary>
     /// The live particles, oldest first.
     /// </summary>

@@ -7,14 +7,8 @@ public class FRepeatSprite : FSprite
     protected float _width;
     protected float _height;
     protected float _scrollX = 0f;
-    protected float _scrollY = 0f;
 
-    public FRepeatSprite(string elementName, float width, float height)
-        : this(Futile.atlasManager.GetElementWithName(elementName), width, height)
-    {
-    }
-
-    public FRepeatSprite(FAtlasElement element, float width, float height) : base(element)
+    public FRepeatSprite(string elementName, float width, float height) : base(elementName)
     {
         _width = width;
         _height = height;
@@ -48,11 +42,5 @@ public class FRepeatSprite : FSprite
     {
         get { return _scrollX; }
         set { _scrollX = value; }
-    }
-
-    public float scrollY
-    {
-        get { return _scrollY; }
-        set { _scrollY = value; }
     }
 }

@@ -7,9 +7,6 @@ public class FShader
     public static FShader Basic = new FShader("Basic", Shader.Find("Futile/Basic"));
     public static FShader AdditiveColor = new FShader("AdditiveColor", Shader.Find("Futile/AdditiveColor"));
 
-    public string name;
-    public Shader shader;
-
     /// <summary>
     /// Set by shaders whose parameters changed, so that Apply runs again.
     /// </summary>
@@ -17,8 +14,6 @@ public class FShader
 
     public FShader(string name, Shader shader)
     {
-        this.name = name;
-        this.shader = shader;
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 // Stand-in for Futile's FSliceButton (Futile 2D framework): a button drawn with a nine-slice sprite
 // of any width and height, with an optional label (labelA). It takes single touches inside its hit
-// rect (its size, centred); pressing shows the down element and colours, fires SignalPress and
+// rect (its size, centred); pressing shows the down element and colours and
 // plays the sound; releasing inside fires SignalRelease.
 using System;
 using UnityEngine;
@@ -24,7 +24,6 @@ public class FSliceButton : FContainer, FSingleTouchableInterface
     protected bool _isEnabled = true;
     protected bool _isTouchDown = false;
 
-    public event FSliceButtonSignalDelegate SignalPress;
     public event FSliceButtonSignalDelegate SignalRelease;
 
     /// <summary>
@@ -167,7 +166,6 @@ public class FSliceButton : FContainer, FSingleTouchableInterface
 
         ShowDown();
         if (_soundName != null) FSoundManager.PlaySound(_soundName);
-        if (SignalPress != null) SignalPress(this);
         return true;
     }
 

@@ -11,10 +11,8 @@ public static class FSoundManager
     /// </summary>
     private class DedicatedSound
     {
-        public string name;
         public float volume;
         public float pitch = 1f;
-        public bool loop;
     }
 
     private static bool _isMuted = false;
@@ -54,9 +52,7 @@ public static class FSoundManager
                 return;
             }
             sound = new DedicatedSound();
-            sound.name = resourceName;
             sound.volume = volume;
-            sound.loop = loop;
             _dedicatedSounds[resourceName] = sound;
         }
         if (!_isMuted) Console.Out.WriteLine("sound: " + resourceName);

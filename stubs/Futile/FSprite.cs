@@ -28,13 +28,6 @@ public class FSprite : FNode
         UpdateLocalVertices();
     }
 
-    /// <summary>
-    /// For subclasses that set _element themselves.
-    /// </summary>
-    protected FSprite()
-    {
-    }
-
     public virtual FAtlasElement element
     {
         get { return _element; }
@@ -70,18 +63,6 @@ public class FSprite : FNode
         set { _anchorY = value; UpdateLocalVertices(); }
     }
 
-    public void SetAnchor(float newX, float newY)
-    {
-        _anchorX = newX;
-        _anchorY = newY;
-        UpdateLocalVertices();
-    }
-
-    public void SetAnchor(Vector2 newAnchor)
-    {
-        SetAnchor(newAnchor.x, newAnchor.y);
-    }
-
     /// <summary>
     /// Recomputes _textureRect: the element's size placed by the anchor. Called after the element
     /// or the anchor changes (and from the constructor); subclasses override it to show another
@@ -99,11 +80,6 @@ public class FSprite : FNode
     public virtual Rect textureRect
     {
         get { return _textureRect; }
-    }
-
-    public virtual Rect localRect
-    {
-        get { return textureRect; }
     }
 
     /// <summary>

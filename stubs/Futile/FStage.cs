@@ -2,12 +2,8 @@
 // stage, and its own x, y, scale and rotation move everything on screen.
 public class FStage : FContainer
 {
-    public readonly string name;
-
-    public FStage(string name)
+    public FStage()
     {
-        this.name = name;
-        _stage = this;
         _isOnStage = true;
     }
 

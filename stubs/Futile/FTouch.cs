@@ -4,11 +4,8 @@ using UnityEngine;
 
 public class FTouch
 {
-    public int fingerId;
     public Vector2 position;
-    public Vector2 deltaPosition;
     public TouchPhase phase;
-    public int tapCount;
 
     public FTouch()
     {
@@ -16,10 +13,7 @@ public class FTouch
 
     public FTouch(FTouch other)
     {
-        fingerId = other.fingerId;
         position = other.position;
-        deltaPosition = other.deltaPosition;
         phase = other.phase;
-        tapCount = other.tapCount;
     }
 }

@@ -83,20 +83,17 @@ public class FTouchManager
         Vector2 position = Futile.screen.PixelToPoint(new Vector2(mouse.x, mouse.y));
 
         FTouch touch = new FTouch();
-        touch.fingerId = 0;
-        touch.tapCount = 1;
         touch.position = position;
         if (down || !_isTouching)
         {
             if (_isTouching) CancelSingleTouch(position);
             touch.phase = TouchPhase.Began;
-            touch.deltaPosition = Vector2.zero;
         }
         else
         {
-            touch.deltaPosition = position - _lastPosition;
+            Vector2 delta = position - _lastPosition;
             if (up) touch.phase = TouchPhase.Ended;
-            else if (touch.deltaPosition.x != 0f || touch.deltaPosition.y != 0f) touch.phase = TouchPhase.Moved;
+            else if (delta.x != 0f || delta.y != 0f) touch.phase = TouchPhase.Moved;
             else touch.phase = TouchPhase.Stationary;
         }
         _lastPosition = position;
@@ -112,7 +109,6 @@ public class FTouchManager
         FTouch cancel = new FTouch();
         cancel.position = position;
         cancel.phase = TouchPhase.Canceled;
-        cancel.tapCount = 1;
         target.HandleSingleTouchCanceled(cancel);
     }
 

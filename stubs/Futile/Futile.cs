@@ -36,7 +36,6 @@ public class Futile : MonoBehaviour
     /// </summary>
     public event Action SignalUpdate;
 
-    protected FutileParams _futileParams;
     protected bool _isInitialized = false;
     protected List<FDelayedCallback> _delayedCallbacks = new List<FDelayedCallback>();
     protected double _time = 0.0;
@@ -54,11 +53,10 @@ public class Futile : MonoBehaviour
     public void Init(FutileParams futileParams)
     {
         instance = this;
-        _futileParams = futileParams;
         atlasManager = new FAtlasManager();
         touchManager = new FTouchManager();
         screen = new FScreen(futileParams);
-        stage = new FStage("Futile.stage");
+        stage = new FStage();
         FSoundManager.StopAllDedicatedSounds();
         _isInitialized = true;
     }

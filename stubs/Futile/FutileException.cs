@@ -7,8 +7,4 @@ public class FutileException : Exception
     public FutileException(string message) : base(message)
     {
     }
-
-    public FutileException() : base("Futile error")
-    {
-    }
 }

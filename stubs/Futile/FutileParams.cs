@@ -5,11 +5,6 @@ using UnityEngine;
 
 public class FutileParams
 {
-    public bool supportsLandscapeLeft;
-    public bool supportsLandscapeRight;
-    public bool supportsPortrait;
-    public bool supportsPortraitUpsideDown;
-
     public List<FResolutionLevel> resLevels = new List<FResolutionLevel>();
 
     /// <summary>
@@ -25,10 +20,6 @@ public class FutileParams
 
     public FutileParams(bool supportsLandscapeLeft, bool supportsLandscapeRight, bool supportsPortrait, bool supportsPortraitUpsideDown)
     {
-        this.supportsLandscapeLeft = supportsLandscapeLeft;
-        this.supportsLandscapeRight = supportsLandscapeRight;
-        this.supportsPortrait = supportsPortrait;
-        this.supportsPortraitUpsideDown = supportsPortraitUpsideDown;
     }
 
     public FResolutionLevel AddResolutionLevel(float maxLength, float displayScale, float resourceScale, string resourceSuffix)

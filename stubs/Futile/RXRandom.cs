@@ -58,12 +58,6 @@ public static class RXRandom
         return items[_random.Next(items.Count)];
     }
 
-    public static T AnyItem<T>(T[] items)
-    {
-        if (items == null || items.Length == 0) return default(T);
-        return items[_random.Next(items.Length)];
-    }
-
     /// <summary>
     /// A vector of length 1 in a random direction.
     /// </summary>

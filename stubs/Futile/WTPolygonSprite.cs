@@ -16,7 +16,6 @@ public class WTPolygonSprite : FSprite
     public WTPolygonData polygonData
     {
         get { return _polygonData; }
-        set { _polygonData = value; UpdateLocalVertices(); }
     }
 
     /// <summary>

@@ -78,9 +78,7 @@ public class Go : MonoBehaviour
             if (other == tween || !ReferenceEquals(other.target, tween.target)) continue;
             foreach (string name in new List<string>(tween.propertyNames))
             {
-                if (!other.HasProperty(name)) continue;
-                if (duplicatePropertyRule == GoDuplicatePropertyRuleType.RemoveRunningProperty) other.RemoveProperty(name);
-                else tween.RemoveProperty(name);
+                if (other.HasProperty(name)) other.RemoveProperty(name);
             }
         }
     }

@@ -5,7 +5,5 @@ public enum GoDuplicatePropertyRuleType
     /// <summary>Both tweens keep the property.</summary>
     None,
     /// <summary>The running tween loses the property; the new one takes it.</summary>
-    RemoveRunningProperty,
-    /// <summary>The new tween does not get the property.</summary>
-    DontAddCurrentProperty
+    RemoveRunningProperty
 }

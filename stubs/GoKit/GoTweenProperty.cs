@@ -83,7 +83,7 @@ internal class GoTweenProperty
             bound._memberType = field.FieldType;
         }
         bool memberIsColor = bound._memberType == typeof(Color);
-        bool memberIsNumber = bound._memberType == typeof(float) || bound._memberType == typeof(int) || bound._memberType == typeof(double);
+        bool memberIsNumber = bound._memberType == typeof(float) || bound._memberType == typeof(int);
         if (_isColor ? !memberIsColor : !memberIsNumber)
         {
             throw new ArgumentException("GoKit: " + type.Name + "." + name + " is a " + bound._memberType.Name + ", which this tween property cannot animate");
@@ -150,7 +150,6 @@ internal class GoTweenProperty
         object o;
         if (_isColor) o = new Color(v[0], v[1], v[2], v[3]);
         else if (_memberType == typeof(int)) o = (int)Math.Round(v[0], MidpointRounding.AwayFromZero);
-        else if (_memberType == typeof(double)) o = (double)v[0];
         else o = v[0];
         if (_property != null) _property.SetValue(_target, o, null);
         else _field.SetValue(_target, o);

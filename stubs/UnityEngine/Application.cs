@@ -15,8 +15,6 @@ namespace UnityEngine
         /// <summary>Android by default, as on the device the game targets; tests may change it.</summary>
         public static RuntimePlatform platform { get; set; } = DefaultPlatform;
 
-        public static bool isEditor { get { return false; } }
-
         /// <summary>
         /// The folder named by the environment variable GAME_DATA_PATH, else "save" under the working
         /// folder; created when asked.

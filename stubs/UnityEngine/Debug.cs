@@ -16,11 +16,6 @@ namespace UnityEngine
             Console.Out.WriteLine("warning: " + (message == null ? "Null" : message.ToString()));
         }
 
-        public static void LogError(object message)
-        {
-            Console.Out.WriteLine("error: " + (message == null ? "Null" : message.ToString()));
-        }
-
         public static void LogException(Exception exception)
         {
             Console.Out.WriteLine("exception: " + (exception == null ? "Null" : exception.ToString()));

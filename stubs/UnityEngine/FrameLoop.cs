@@ -87,23 +87,11 @@ namespace UnityEngine
             hasQuit = true;
         }
 
-        /// <summary>OnApplicationPause(paused) on every component.</summary>
-        public static void Pause(bool paused)
-        {
-            SendToAll("OnApplicationPause", paused);
-        }
-
-        /// <summary>OnApplicationFocus(focused) on every component.</summary>
-        public static void Focus(bool focused)
-        {
-            SendToAll("OnApplicationFocus", focused);
-        }
-
-        static void SendToAll(string message, params object[] args)
+        static void SendToAll(string message)
         {
             foreach (Component c in _components.ToArray())
             {
-                if (!c._isDestroyed) Send(c, message, args);
+                if (!c._isDestroyed) Send(c, message);
             }
         }
 
@@ -138,16 +126,13 @@ namespace UnityEngine
         }
 
         /// <summary>Calls the named message if the component's class (or a base) declares it.</summary>
-        static void Send(Component c, string message, params object[] args)
+        static void Send(Component c, string message)
         {
             MethodInfo m = FindMessage(c.GetType(), message);
             if (m == null) return;
-            int count = m.GetParameters().Length;
-            object[] callArgs = count == 0 ? null : args;
-            if (count != 0 && (args == null || args.Length != count)) return;
             try
             {
-                m.Invoke(c, callArgs);
+                m.Invoke(c, null);
             }
             catch (TargetInvocationException e)
             {
@@ -156,8 +141,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// The instance method of that name with no parameter or, for OnApplicationPause and
-        /// OnApplicationFocus, one bool parameter, searched from the class up to MonoBehaviour.
+        /// The instance method of that name with no parameter, searched from the class up to MonoBehaviour.
         /// </summary>
         static MethodInfo FindMessage(Type type, string message)
         {
@@ -170,15 +154,13 @@ namespace UnityEngine
             MethodInfo found;
             if (cache.TryGetValue(message, out found)) return found;
 
-            bool takesBool = message == "OnApplicationPause" || message == "OnApplicationFocus";
             const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (MethodInfo m in t.GetMethods(flags))
                 {
                     if (m.Name != message) continue;
-                    ParameterInfo[] parameters = m.GetParameters();
-                    if (parameters.Length == 0 || (takesBool && parameters.Length == 1 && parameters[0].ParameterType == typeof(bool)))
+                    if (m.GetParameters().Length == 0)
                     {
                         found = m;
                         break;

@@ -9,17 +9,11 @@ namespace UnityEngine
     {
         readonly List<Component> _components = new List<Component>();
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name)
         {
             this.name = name;
             FrameLoop.Register(this);
         }
-
-        public GameObject gameObject { get { return this; } }
 
         /// <summary>Adds a new component of that type; a MonoBehaviour gets Awake at once and Start on the next frame.</summary>
         public T AddComponent<T>() where T : Component
@@ -37,27 +31,6 @@ namespace UnityEngine
             FrameLoop.Register(component);
             return component;
         }
-
-        public T GetComponent<T>() where T : class
-        {
-            foreach (Component c in _components)
-            {
-                T t = c as T;
-                if (t != null && !c._isDestroyed) return t;
-            }
-            return null;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in _components)
-            {
-                if (type.IsInstanceOfType(c) && !c._isDestroyed) return c;
-            }
-            return null;
-        }
-
-        internal IList<Component> components { get { return _components; } }
 
         internal void RemoveComponent(Component component)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
         static bool _buttonBefore;
         static readonly HashSet<KeyCode> _keysPending = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
-        static readonly Touch[] _noTouches = new Touch[0];
 
         /// <summary>Sets the pointer position in pixels (origin bottom left) and whether button 0 is held.</summary>
         public static void SetMouse(Vector2 pixelPosition, bool buttonDown)
@@ -34,43 +33,16 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; }
 
-        public static int touchCount { get { return 0; } }
-
-        public static Touch[] touches { get { return _noTouches; } }
-
-        public static Touch GetTouch(int index)
-        {
-            return _noTouches[index];
-        }
-
         /// <summary>True in the frame where a key or mouse button went down.</summary>
         public static bool anyKeyDown
         {
             get { return _keysDown.Count > 0 || (_buttonNow && !_buttonBefore); }
         }
 
-        public static bool anyKey
-        {
-            get { return _keysDown.Count > 0 || _buttonNow; }
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             if (key == KeyCode.Mouse0) return GetMouseButtonDown(0);
             return _keysDown.Contains(key);
-        }
-
-        /// <summary>Pressed keys last one frame, so held and down are the same.</summary>
-        public static bool GetKey(KeyCode key)
-        {
-            if (key == KeyCode.Mouse0) return GetMouseButton(0);
-            return _keysDown.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            if (key == KeyCode.Mouse0) return GetMouseButtonUp(0);
-            return false;
         }
 
         public static bool GetMouseButton(int button)

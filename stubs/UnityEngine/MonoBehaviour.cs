@@ -2,9 +2,8 @@
 namespace UnityEngine
 {
     /// <summary>
-    /// Base of game scripts. Awake, Start, Update, LateUpdate, OnApplicationQuit, OnApplicationPause
-    /// and OnApplicationFocus are found by name (private or public, in the class or a base) and called
-    /// by FrameLoop, as Unity's player does.
+    /// Base of game scripts. Awake, Start, Update, LateUpdate and OnApplicationQuit are found by name
+    /// (private or public, in the class or a base) and called by FrameLoop, as Unity's player does.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {

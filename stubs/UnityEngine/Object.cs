@@ -29,21 +29,6 @@ namespace UnityEngine
             obj._isDestroyed = true;
         }
 
-        public static void Destroy(Object obj, float t)
-        {
-            Destroy(obj);
-        }
-
-        public static void DestroyImmediate(Object obj)
-        {
-            Destroy(obj);
-        }
-
-        /// <summary>Kept for callers; every object outlives scene loads here anyway.</summary>
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         static bool IsNull(Object o)
         {
             return ReferenceEquals(o, null) || o._isDestroyed;
@@ -60,12 +45,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b)
         {
             return !(a == b);
-        }
-
-        /// <summary>True when the object exists and is not destroyed.</summary>
-        public static implicit operator bool(Object o)
-        {
-            return !IsNull(o);
         }
 
         public override bool Equals(object other)

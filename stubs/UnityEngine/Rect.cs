@@ -19,54 +19,10 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public Rect(Vector2 position, Vector2 size)
-        {
-            this.x = position.x;
-            this.y = position.y;
-            this.width = size.x;
-            this.height = size.y;
-        }
-
-        public Rect(Rect source)
-        {
-            this = source;
-        }
-
-        public static Rect zero { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax)
-        {
-            return new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2(x, y); }
-            set { x = value.x; y = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(width, height); }
-            set { width = value.x; height = value.y; }
-        }
-
         public Vector2 center
         {
             get { return new Vector2(x + width * 0.5f, y + height * 0.5f); }
             set { x = value.x - width * 0.5f; y = value.y - height * 0.5f; }
-        }
-
-        public Vector2 min
-        {
-            get { return new Vector2(xMin, yMin); }
-            set { xMin = value.x; yMin = value.y; }
-        }
-
-        public Vector2 max
-        {
-            get { return new Vector2(xMax, yMax); }
-            set { xMax = value.x; yMax = value.y; }
         }
 
         /// <summary>Setting it moves the left edge and keeps the right edge.</summary>
@@ -98,24 +54,6 @@ namespace UnityEngine
         public bool Contains(Vector2 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains(new Vector2(point.x, point.y));
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public void Set(float x, float y, float width, float height)
-        {
-            this.x = x;
-            this.y = y;
-            this.width = width;
-            this.height = height;
         }
 
         public static bool operator ==(Rect a, Rect b)

@@ -54,7 +54,6 @@ namespace UnityEngine
                 else if (progress > a.percentCompleted)
                 {
                     a.percentCompleted = progress;
-                    a.lastReportedDate = DateTime.Now;
                 }
             }
             if (callback != null) callback(success);

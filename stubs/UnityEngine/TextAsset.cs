@@ -8,11 +8,6 @@ namespace UnityEngine
     {
         readonly byte[] _bytes;
 
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
-        }
-
         internal TextAsset(string name, byte[] bytes)
         {
             this.name = name;
@@ -28,8 +23,6 @@ namespace UnityEngine
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
         }
-
-        public byte[] bytes { get { return _bytes; } }
 
         public override string ToString()
         {

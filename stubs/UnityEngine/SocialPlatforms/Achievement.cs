@@ -1,6 +1,4 @@
 // Stand-in for an achievement of Unity's social platform (UnityEngine.SocialPlatforms): kept in memory.
-using System;
-
 namespace UnityEngine.SocialPlatforms
 {
     /// <summary>An achievement as the Social stand-in keeps it.</summary>
@@ -10,7 +8,6 @@ namespace UnityEngine.SocialPlatforms
         {
             this.id = id;
             this.percentCompleted = percentCompleted;
-            lastReportedDate = DateTime.Now;
         }
 
         public string id { get; set; }
@@ -18,7 +15,5 @@ namespace UnityEngine.SocialPlatforms
         public double percentCompleted { get; set; }
 
         public bool completed { get { return percentCompleted >= 100.0; } }
-
-        public DateTime lastReportedDate { get; internal set; }
     }
 }

@@ -8,11 +8,5 @@ namespace UnityEngine.SocialPlatforms
     {
         /// <summary>Signs in, then calls back with the outcome.</summary>
         void Authenticate(Action<bool> callback);
-
-        bool authenticated { get; }
-
-        string userName { get; }
-
-        string id { get; }
     }
 }

@@ -15,9 +15,5 @@ namespace UnityEngine.SocialPlatforms
         }
 
         public bool authenticated { get { return _authenticated; } }
-
-        public string userName { get { return "Player"; } }
-
-        public string id { get { return "local"; } }
     }
 }
