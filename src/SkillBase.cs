@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 
 /// <summary>
 /// A permanent skill with an optional display name. In Levels/Characters a skill is an object with
 /// "skill" (a CharacterDataSkills name), and optionally "name" and "param0". The binary form is
-/// Skill's; the name is not saved.
+/// Skill's, then its own version and the name.
 /// </summary>
 public class SkillBase : Skill
 {
@@ -41,5 +42,19 @@ public class SkillBase : Skill
 	public SkillBase Clone(bool withNames)
 	{
 		return new SkillBase(skill, withNames ? name : string.Empty, param0);
+	}
+
+	public override void SerializeSuite(BinaryWriter bw)
+	{
+		base.SerializeSuite(bw);
+		bw.Write(0);
+		bw.Write(name);
+	}
+
+	public override void DeserializeSuite(BinaryReader br)
+	{
+		base.DeserializeSuite(br);
+		int version = br.ReadInt32();
+		name = br.ReadString();
 	}
 }

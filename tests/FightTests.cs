@@ -12,7 +12,7 @@ public class FightTests
 
         // A pooled Character keeps its last damage label for 500 ms of real time (a Threading.Timer),
         // and adds new damage to it; let an earlier test's label lapse.
-        System.Threading.Thread.Sleep(600);
+        System.Threading.Thread.Sleep(1500);
         SwipeTests.Key("RightArrow", 0.1f);
         string screens = "";
         for (int i = 0; i < 20; i++)

@@ -19,8 +19,7 @@ public class GameOverTests
         GenericProgressData.Instance.Load();
         GenericProgressData.Instance.ResetCurrentGameSession();
         Play.Do("wait 2");
-        // A bubble left up by an earlier test in this process would block the swipes.
-        ContextualPopupManager.Instance.Hide();
+        Play.CloseLeftovers();
         Play.Do("tap 0 0", "wait 3");
         return (PageGame)Main.instance.currentPage;
     }
@@ -75,6 +74,8 @@ public class GameOverTests
         Assert.Contains(kills == 1 ? "\"enemy-\"" : "\"enemies-\"", screen);
         Assert.Contains("leaderboard: total_kills " + kills, Printed(SocialManager.Instance.ShowLeaderboards));
 
+        // A tutorial bubble from the last turn would take the first tap.
+        ContextualPopupManager.Instance.Hide();
         for (int i = 0; i < 2; i++)
         {
             Play.Do("tap 150 230", "wait 0.5");

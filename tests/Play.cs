@@ -69,6 +69,21 @@ public static class Play
     public static void ToGame(string saveFolder = null)
     {
         Start(saveFolder);
-        Do("wait 2", "tap 0 0", "wait 3");
+        Do("wait 2");
+        CloseLeftovers();
+        Do("tap 0 0", "wait 3");
+    }
+
+    /// <summary>
+    /// The game's popup singletons outlive a scene: a bubble or popup left up by an earlier test
+    /// in this process would block the swipes of the next one.
+    /// </summary>
+    public static void CloseLeftovers()
+    {
+        ContextualPopupManager.Instance.Hide();
+        while (PopupManager.Instance.IsAPopupDisplayed())
+        {
+            PopupManager.Instance.HideTopPopup();
+        }
     }
 }

@@ -56,7 +56,8 @@ public class SaveTests
         int turns = session.turns;
         foreach (string key in new[] { "LeftArrow", "UpArrow", "RightArrow", "DownArrow" })
         {
-            Play.Do("key " + key, "wait 1");
+            // A turn that ends on a tutorial lasts 0.5 s more (its bubble's delay).
+            Play.Do("key " + key, "wait 1.5");
             Assert.False(grid.TurnPending());
 
             GameSessionData saved = new GameSessionData(session.sessionId);

@@ -7,9 +7,12 @@ public class StatsTests
     public void StatisticsShowTotalsSessionAndPicksShareTheirTextAndBackOrEscapeReturnToTheSameGame()
     {
         Play.ToGame();
-        // A new game whatever earlier tests left; a key closes a tutorial bubble if one shows.
+        // A new game whatever earlier tests left; no bubble (a tutorial's, or an earlier test's
+        // left unarmed) may hold Escape.
         Main.instance.StartNewGame();
-        Play.Do("wait 2", "key Space", "wait 1");
+        Play.Do("wait 2");
+        ContextualPopupManager.Instance.Hide();
+        Play.Do("wait 1");
         Page game = Main.instance.currentPage;
         GameSessionData session = GenericProgressData.Instance.currentGameSession;
         session.PickWeapon(4);

@@ -24,6 +24,8 @@ public class TutorialTests
             lines.Add("key " + keys[i % 4]);
             lines.Add("wait 0.8");
         }
+        // A tutorial logged at the last turn's end shows 0.5 s later: let it show before the quit.
+        lines.Add("wait 1");
         return lines.ToArray();
     }
 
