@@ -100,7 +100,7 @@ public static class BinaryUtils
 
     public static Dictionary<int, int> ReadDicoIntInt(BinaryReader br)
     {
-        int count = ReadCount(br);
+        int count = br.ReadInt32();
         Dictionary<int, int> dico = new Dictionary<int, int>();
         for (int i = 0; i < count; i++)
         {
@@ -112,7 +112,7 @@ public static class BinaryUtils
 
     public static Dictionary<string, double> ReadDicoStringDouble(BinaryReader br)
     {
-        int count = ReadCount(br);
+        int count = br.ReadInt32();
         Dictionary<string, double> dico = new Dictionary<string, double>();
         for (int i = 0; i < count; i++)
         {
@@ -120,15 +120,5 @@ public static class BinaryUtils
             dico[key] = br.ReadDouble();
         }
         return dico;
-    }
-
-    private static int ReadCount(BinaryReader br)
-    {
-        int count = br.ReadInt32();
-        if (count < 0)
-        {
-            throw new InvalidDataException("negative dictionary count " + count);
-        }
-        return count;
     }
 }

@@ -15,12 +15,7 @@ public static class MiniJsonExtensions
         if (json == null) return null;
         try
         {
-            JsonDocumentOptions options = new JsonDocumentOptions
-            {
-                AllowTrailingCommas = true,
-                CommentHandling = JsonCommentHandling.Skip
-            };
-            using (JsonDocument document = JsonDocument.Parse(json, options))
+            using (JsonDocument document = JsonDocument.Parse(json))
             {
                 return ToObject(document.RootElement) as Dictionary<string, object>;
             }

@@ -26,13 +26,8 @@ namespace UnityEngine
 
         public static int GetInt(string key)
         {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
             object value;
-            return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
+            return Values.TryGetValue(key, out value) && value is int ? (int)value : 0;
         }
 
         public static void SetInt(string key, int value)
@@ -43,13 +38,8 @@ namespace UnityEngine
 
         public static float GetFloat(string key)
         {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
             object value;
-            return Values.TryGetValue(key, out value) && value is float ? (float)value : defaultValue;
+            return Values.TryGetValue(key, out value) && value is float ? (float)value : 0f;
         }
 
         public static void SetFloat(string key, float value)
@@ -65,7 +55,7 @@ namespace UnityEngine
         }
 
         /// <summary>Writes every key to the file.</summary>
-        public static void Save()
+        static void Save()
         {
             Dictionary<string, object> values = Values;
             StringBuilder sb = new StringBuilder();
