@@ -39,26 +39,18 @@ public static class BinaryUtils
     }
 
     /// <summary>
-    /// The file holds exactly what SerializeSuite writes. A failure is logged, not thrown, and
-    /// leaves the previous file as it was.
+    /// The file holds exactly what SerializeSuite writes.
     /// </summary>
     public static void Save(string name, IBinarySerializable data)
     {
-        try
+        using (MemoryStream ms = new MemoryStream())
         {
-            using (MemoryStream ms = new MemoryStream())
+            using (BinaryWriter bw = new BinaryWriter(ms))
             {
-                using (BinaryWriter bw = new BinaryWriter(ms))
-                {
-                    data.SerializeSuite(bw);
-                    bw.Flush();
-                    FileUtils.Save(name, ms.ToArray());
-                }
+                data.SerializeSuite(bw);
+                bw.Flush();
+                FileUtils.Save(name, ms.ToArray());
             }
-        }
-        catch (Exception e)
-        {
-            Debug.LogException(e);
         }
     }
 

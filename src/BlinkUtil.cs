@@ -16,7 +16,7 @@ public static class BlinkUtil
         public bool wasVisible;
     }
 
-    private static readonly Dictionary<FNode, Blink> _blinks = new Dictionary<FNode, Blink>(ReferenceEqualityComparer.Instance);
+    private static readonly Dictionary<FNode, Blink> _blinks = new Dictionary<FNode, Blink>();
     private static Futile _futile;
 
     /// <summary>

@@ -23,7 +23,7 @@ public static class CenteredOscilUtil
         public Vector2 written;
     }
 
-    private static readonly Dictionary<FNode, Oscil> _oscils = new Dictionary<FNode, Oscil>(ReferenceEqualityComparer.Instance);
+    private static readonly Dictionary<FNode, Oscil> _oscils = new Dictionary<FNode, Oscil>();
     private static Futile _futile;
 
     /// <summary>

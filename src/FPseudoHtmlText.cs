@@ -21,17 +21,18 @@ public enum PseudoHtmlTextAlign
 /// laid-out size.
 ///
 /// Tags:
-/// - style: text-color='#RRGGBB[AA]', text-scale, text-alpha, align='left|center|right'; styles
+/// - style: text-color='#RRGGBB', text-scale, text-alpha, align='left|center|right'; styles
 ///   nest, scales and alphas multiply. The align of a line is the one of its first item.
 /// - br: ends the line (an empty line takes the height of a line of text). A newline does the same.
 /// - break: ends the line if it holds something, and moves below the floating items.
-/// - fsprite: src, width, height (points or % of the max width), scale, float='left|right'.
+/// - fsprite: src, width, height (points or % of the max width), scale, float='left'.
 /// - fcontainer: tag (matches FSizedContainer.tag of the given list), width, height, float.
-/// - fbutton: src, down, sound, scale, width, height, color, color-down, label, label-font,
-///   label-scale, label-color, label-kerningoffset, label-heightoffset, action, data, float.
-/// - fslicebutton: the fbutton ones, plus label-color-down, label-margin-x, label-margin-y.
-/// On release, a button with action='X' data='D' calls the public method X of the action target
-/// (instance or static) with D, or with no argument when X takes none.
+/// - fbutton: src, down, sound, scale, width, height, color-down, label, label-scale,
+///   label-kerningoffset, label-heightoffset, action, data, float.
+/// - fslicebutton: src, down, sound, label, label-font, label-scale, label-color-down,
+///   label-kerningoffset, label-heightoffset, label-margin-x, label-margin-y, action, data.
+/// Attribute values are in single quotes. On release, a button with action='X' data='D' calls
+/// the public method X of the action target (instance or static) with D.
 ///
 /// Spaces are kept (three spaces are three space widths) but dropped at line starts; lines only
 /// wrap where there is a space. endVisibleCharIdx shows the text up to a character index (typing
@@ -50,8 +51,7 @@ public class FPseudoHtmlText : FContainer
     protected enum FloatSide
     {
         None,
-        Left,
-        Right
+        Left
     }
 
     protected class Style
@@ -113,13 +113,11 @@ public class FPseudoHtmlText : FContainer
         public float width;
         public float height;
         public float leftInset;
-        public float rightInset;
     }
 
     protected class FloatBox
     {
         public Item item;
-        public FloatSide side;
         public float top;
         public float offset;
     }
@@ -450,7 +448,7 @@ public class FPseudoHtmlText : FContainer
     }
 
     /// <summary>
-    /// name='value' or name="value" pairs; anything else between them is skipped.
+    /// name='value' pairs; anything else between them is skipped.
     /// </summary>
     protected static Dictionary<string, string> ParseAttributes(string s)
     {
@@ -482,32 +480,17 @@ public class FPseudoHtmlText : FContainer
             {
                 i++;
             }
-            if(i >= s.Length)
+            if(i >= s.Length || s[i] != '\'')
             {
-                break;
+                continue;
             }
-            string value;
-            char quote = s[i];
-            if(quote == '\'' || quote == '"')
+            int end = s.IndexOf('\'', i + 1);
+            if(end < 0)
             {
-                int end = s.IndexOf(quote, i + 1);
-                if(end < 0)
-                {
-                    end = s.Length;
-                }
-                value = s.Substring(i + 1, end - i - 1);
-                i = end + 1;
+                end = s.Length;
             }
-            else
-            {
-                int start = i;
-                while(i < s.Length && !char.IsWhiteSpace(s[i]))
-                {
-                    i++;
-                }
-                value = s.Substring(start, i - start);
-            }
-            attrs[name] = value;
+            attrs[name] = s.Substring(i + 1, end - i - 1);
+            i = end + 1;
         }
         return attrs;
     }
@@ -559,17 +542,9 @@ public class FPseudoHtmlText : FContainer
         {
             item.scaleAttr = ParseFloat(value, 1f);
         }
-        if(attrs.TryGetValue("float", out value))
+        if(attrs.TryGetValue("float", out value) && value.Trim().ToLowerInvariant() == "left")
         {
-            value = value.Trim().ToLowerInvariant();
-            if(value == "left")
-            {
-                item.floatSide = FloatSide.Left;
-            }
-            else if(value == "right")
-            {
-                item.floatSide = FloatSide.Right;
-            }
+            item.floatSide = FloatSide.Left;
         }
         return item;
     }
@@ -624,10 +599,9 @@ public class FPseudoHtmlText : FContainer
             return;
         }
         FButton button = new FButton(src, GetAttr(attrs, "down", src), null, GetAttr(attrs, "sound", null));
-        if(attrs.ContainsKey("color") || attrs.ContainsKey("color-down"))
+        if(attrs.ContainsKey("color-down"))
         {
-            Color up = ParseColor(GetAttr(attrs, "color", null), Color.white);
-            button.SetColors(up, ParseColor(GetAttr(attrs, "color-down", null), up));
+            button.SetColors(Color.white, ParseColor(GetAttr(attrs, "color-down", null), Color.white));
         }
 
         FLabel label = null;
@@ -635,9 +609,9 @@ public class FPseudoHtmlText : FContainer
         string labelText = GetAttr(attrs, "label", null);
         if(labelText != null)
         {
-            label = new FLabel(GetAttr(attrs, "label-font", _fontName), labelText, LabelParams(attrs));
+            label = new FLabel(_fontName, labelText, LabelParams(attrs));
             label.scale = labelScale;
-            label.color = ParseColor(GetAttr(attrs, "label-color", null), _styles.Peek().color);
+            label.color = _styles.Peek().color;
             button.AddChild(label);
         }
 
@@ -671,9 +645,7 @@ public class FPseudoHtmlText : FContainer
         {
             return;
         }
-        Color up = ParseColor(GetAttr(attrs, "color", null), Color.white);
-        Color down = ParseColor(GetAttr(attrs, "color-down", null), up);
-        FSliceButton button = new FSliceButton(64, 64, src, GetAttr(attrs, "down", src), up, down, GetAttr(attrs, "sound", null));
+        FSliceButton button = new FSliceButton(64, 64, src, GetAttr(attrs, "down", src), Color.white, Color.white, GetAttr(attrs, "sound", null));
 
         float w = 64f;
         float h = 64f;
@@ -683,25 +655,14 @@ public class FPseudoHtmlText : FContainer
             float labelScale = ParseFloat(GetAttr(attrs, "label-scale", null), 1f);
             button.AddLabelA(GetAttr(attrs, "label-font", _fontName), labelText, LabelParams(attrs));
             button.labelA.scale = labelScale;
-            Color labelUp = ParseColor(GetAttr(attrs, "label-color", null), _styles.Peek().color);
+            Color labelUp = _styles.Peek().color;
             button.SetLabelColors(labelUp, ParseColor(GetAttr(attrs, "label-color-down", null), labelUp));
             w = button.labelA.textRect.width * labelScale + 2f * ParseFloat(GetAttr(attrs, "label-margin-x", null), 0f);
             h = button.labelA.textRect.height * labelScale + 2f * ParseFloat(GetAttr(attrs, "label-margin-y", null), 0f);
         }
-        w = ParseLength(GetAttr(attrs, "width", null), w);
-        h = ParseLength(GetAttr(attrs, "height", null), h);
         button.SetSizeOrScale(w, h);
-        float scale = ParseFloat(GetAttr(attrs, "scale", null), 1f);
-        if(scale != 1f)
-        {
-            button.scale *= scale;
-        }
 
         Item item = NewNodeItem(button, attrs);
-        // Size and scale are set above; the layout only reads them.
-        item.widthAttr = null;
-        item.heightAttr = null;
-        item.scaleAttr = float.NaN;
         item.baseSize = () => new Vector2(button.width, button.height);
 
         string action = GetAttr(attrs, "action", null);
@@ -727,8 +688,7 @@ public class FPseudoHtmlText : FContainer
     }
 
     /// <summary>
-    /// Calls the public method named action of the action target (instance or static), with data
-    /// when it takes one parameter.
+    /// Calls the public method named action of the action target (instance or static) with data.
     /// </summary>
     protected void CallAction(string action, string data)
     {
@@ -736,61 +696,18 @@ public class FPseudoHtmlText : FContainer
         {
             return;
         }
-        Type type = _actionTarget.GetType();
-        MethodInfo withData = null;
-        MethodInfo withoutData = null;
-        foreach(MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy))
-        {
-            if(m.Name != action)
-            {
-                continue;
-            }
-            int n = m.GetParameters().Length;
-            if(n == 1 && withData == null)
-            {
-                withData = m;
-            }
-            else if(n == 0 && withoutData == null)
-            {
-                withoutData = m;
-            }
-        }
-
-        MethodInfo method = withData;
-        object[] args = null;
-        if(method == null || (data == null && withoutData != null))
-        {
-            method = withoutData;
-        }
-        if(method == null)
-        {
-            Debug.Log("FPseudoHtmlText: no public method " + action + " on " + type.Name);
-            return;
-        }
-        if(method == withData)
-        {
-            Type paramType = method.GetParameters()[0].ParameterType;
-            object arg = data;
-            if(data != null && !paramType.IsAssignableFrom(typeof(string)))
-            {
-                arg = Convert.ChangeType(data, paramType, CultureInfo.InvariantCulture);
-            }
-            args = new object[] { arg };
-        }
-        method.Invoke(method.IsStatic ? null : _actionTarget, args);
+        MethodInfo method = _actionTarget.GetType().GetMethod(action, BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+        method.Invoke(method.IsStatic ? null : _actionTarget, new object[] { data });
     }
 
     //_____________________________________________________
     // Layout
 
     /// <summary>
-    /// Wraps and places the items within the max width. Returns true when the size changed.
+    /// Wraps and places the items within the max width.
     /// </summary>
-    public bool Layout()
+    public void Layout()
     {
-        float oldWidth = _width;
-        float oldHeight = _height;
-
         foreach(Item item in _items)
         {
             Measure(item);
@@ -834,7 +751,7 @@ public class FPseudoHtmlText : FContainer
             }
             if(item.floatSide != FloatSide.None)
             {
-                if(line.items.Count == 0 || line.width + item.w <= _maxWidth - line.leftInset - line.rightInset)
+                if(line.items.Count == 0 || line.width + item.w <= _maxWidth - line.leftInset)
                 {
                     PlaceFloat(item, line, floats);
                 }
@@ -855,7 +772,7 @@ public class FPseudoHtmlText : FContainer
                 chunkWidth += _items[j].w;
                 j++;
             }
-            if(line.items.Count > 0 && line.width + item.gap + chunkWidth > _maxWidth - line.leftInset - line.rightInset)
+            if(line.items.Count > 0 && line.width + item.gap + chunkWidth > _maxWidth - line.leftInset)
             {
                 lines.Add(line);
                 line = NewLine(line.top + line.height + _lineSpacing, floats, pendingFloats);
@@ -894,7 +811,7 @@ public class FPseudoHtmlText : FContainer
         float contentHeight = 0f;
         foreach(Line l in lines)
         {
-            contentWidth = Math.Max(contentWidth, l.leftInset + l.width + l.rightInset);
+            contentWidth = Math.Max(contentWidth, l.leftInset + l.width);
             contentHeight = Math.Max(contentHeight, l.top + l.height);
         }
         foreach(FloatBox f in floats)
@@ -915,7 +832,7 @@ public class FPseudoHtmlText : FContainer
                 continue;
             }
             float from = l.leftInset;
-            float to = _width - l.rightInset;
+            float to = _width;
             float x = from;
             switch(l.items[0].align)
             {
@@ -940,12 +857,10 @@ public class FPseudoHtmlText : FContainer
         }
         foreach(FloatBox f in floats)
         {
-            float x = f.side == FloatSide.Left ? f.offset : _width - f.offset - f.item.w;
-            Place(f.item, left + x, top - f.top - f.item.h * 0.5f);
+            Place(f.item, left + f.offset, top - f.top - f.item.h * 0.5f);
         }
 
         ApplyVisibility();
-        return _width != oldWidth || _height != oldHeight;
     }
 
     protected static bool IsInline(Item item)
@@ -1018,9 +933,8 @@ public class FPseudoHtmlText : FContainer
     {
         FloatBox f = new FloatBox();
         f.item = item;
-        f.side = item.floatSide;
         f.top = line.top;
-        f.offset = f.side == FloatSide.Left ? line.leftInset : line.rightInset;
+        f.offset = line.leftInset;
         floats.Add(f);
         UpdateInsets(line, floats);
     }
@@ -1028,19 +942,11 @@ public class FPseudoHtmlText : FContainer
     protected static void UpdateInsets(Line line, List<FloatBox> floats)
     {
         line.leftInset = 0f;
-        line.rightInset = 0f;
         foreach(FloatBox f in floats)
         {
             if(line.top >= f.top && line.top < f.top + f.item.h)
             {
-                if(f.side == FloatSide.Left)
-                {
-                    line.leftInset = Math.Max(line.leftInset, f.offset + f.item.w);
-                }
-                else
-                {
-                    line.rightInset = Math.Max(line.rightInset, f.offset + f.item.w);
-                }
+                line.leftInset = Math.Max(line.leftInset, f.offset + f.item.w);
             }
         }
     }
@@ -1132,7 +1038,7 @@ public class FPseudoHtmlText : FContainer
     }
 
     /// <summary>
-    /// #RRGGBB or #RRGGBBAA.
+    /// #RRGGBB.
     /// </summary>
     protected static Color ParseColor(string s, Color defaultValue)
     {
@@ -1141,19 +1047,11 @@ public class FPseudoHtmlText : FContainer
             return defaultValue;
         }
         s = s.Trim().TrimStart('#');
-        if(s.Length != 6 && s.Length != 8)
-        {
-            return defaultValue;
-        }
         uint v;
-        if(!uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v))
+        if(s.Length != 6 || !uint.TryParse(s, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v))
         {
             return defaultValue;
         }
-        if(s.Length == 6)
-        {
-            v = (v << 8) | 0xFF;
-        }
-        return new Color(((v >> 24) & 0xFF) / 255f, ((v >> 16) & 0xFF) / 255f, ((v >> 8) & 0xFF) / 255f, (v & 0xFF) / 255f);
+        return new Color(((v >> 16) & 0xFF) / 255f, ((v >> 8) & 0xFF) / 255f, (v & 0xFF) / 255f, 1f);
     }
 }

@@ -29,7 +29,7 @@ public class FxUtils
         public Action restore;
     }
 
-    private static readonly Dictionary<FNode, Dictionary<string, Effect>> _effects = new Dictionary<FNode, Dictionary<string, Effect>>(ReferenceEqualityComparer.Instance);
+    private static readonly Dictionary<FNode, Dictionary<string, Effect>> _effects = new Dictionary<FNode, Dictionary<string, Effect>>();
 
     protected FxUtils()
     {

@@ -19,7 +19,7 @@ public static class ShakeUtil
         public Vector2 written;
     }
 
-    private static readonly Dictionary<FNode, Shake> _shakes = new Dictionary<FNode, Shake>(ReferenceEqualityComparer.Instance);
+    private static readonly Dictionary<FNode, Shake> _shakes = new Dictionary<FNode, Shake>();
     private static Futile _futile;
 
     /// <summary>

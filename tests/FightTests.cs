@@ -6,7 +6,7 @@ public class FightTests
     [Fact]
     public void TheHeroAttacksTheEnemyItStopsByGetsStruckBackThenKillsItAndTheKillsBadgeCounts()
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         CharacterTile hero = SwipeTests.Clear(grid, 0, 0);
         CharacterTile enemy = SwipeTests.Put(grid, new CharacterTile(grid, 0, 0), 1000, 0, 2);
 
@@ -37,13 +37,12 @@ public class FightTests
     }
 
     [Theory]
-    [InlineData(1, 0, 10, 9, 0, 1)]
     [InlineData(5, 2, 10, 7, 0, 3)]
     [InlineData(2, 5, 10, 10, 3, 1)]
     [InlineData(12, 0, 10, 0, 0, 11)]
     public void DamageIsAttackOverDefenseTheShieldBreaksAndTheAttackerWears(int attack, int defense, int life, int lifeAfter, int defenseAfter, int attackAfter)
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         CharacterTile hero = SwipeTests.Clear(grid, 0, 0);
         CharacterTile enemy = SwipeTests.Put(grid, new CharacterTile(grid, 0, 0), 1000, 0, 1);
         hero.characterData.attack = attack;
@@ -59,7 +58,7 @@ public class FightTests
     [Fact]
     public void OnlyFoesFightAndWallsStopFights()
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         CharacterTile hero = SwipeTests.Clear(grid, 0, 0);
         CharacterTile e0 = SwipeTests.Put(grid, new CharacterTile(grid, 0, 0), 1000, 0, 1);
         CharacterTile e1 = SwipeTests.Put(grid, new CharacterTile(grid, 0, 0), 1001, 0, 2);

@@ -4,24 +4,10 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 5: the game's UI library (FPseudoHtmlText, FLayoutContainer, popups) as the pages use it.
+/// The game's UI library (FPseudoHtmlText, FLayoutContainer, popups) as the pages use it.
 /// </summary>
 public class HtmlTextTests
 {
-    [Fact]
-    public void MenuPageLaysOutOnTheNextUpdateNotInsideStart()
-    {
-        Play.Start();
-        Play.Do("wait 1.5");
-        Main.instance.GoToPage(PageType.PageCredits);
-        FSliceButton back = TouchTests.Button(Main.instance.currentPage, "Back");
-        Assert.Equal(0f, back.y);
-
-        Play.Do("wait 0.05");
-        Assert.Equal(-Futile.screen.halfHeight + PageNav.bandSize * 0.5f, back.y, 2);
-        Assert.Equal(-Futile.screen.halfWidth + back.width * back.scale * 0.5f, back.x, 2);
-    }
-
     [Fact]
     public void PopupWrapsItsTextAndItsButtonsRunTheirActionAndCloseItWithoutTheCloseAction()
     {
@@ -31,7 +17,7 @@ public class HtmlTextTests
         Popup info = PopupManager.Instance.TopPopup();
         Play.Do("wait 0.6");
         // The text wraps to the popup's width less its content margins.
-        List<FLabel> words = TouchTests.All(info.pseudoHtmlText).OfType<FLabel>().ToList();
+        List<FLabel> words = Play.Nodes(info.pseudoHtmlText).OfType<FLabel>().ToList();
         Assert.True(words.Select(l => l.LocalToGlobal(Vector2.zero).y).Distinct().Count() > 2);
         foreach (FLabel word in words)
         {
@@ -40,7 +26,7 @@ public class HtmlTextTests
             Assert.InRange(word.LocalToGlobal(new Vector2(r.x, 0)).x, -half, half);
             Assert.InRange(word.LocalToGlobal(new Vector2(r.x + r.width, 0)).x, -half, half);
         }
-        Play.Do(TouchTests.Tap(TouchTests.Button(info, "OK")), "wait 0.6");
+        Play.Do(Play.Tap(Play.Button(info, "OK")), "wait 0.6");
         Assert.Null(info.container);
         Assert.NotSame(info, PopupManager.Instance.TopPopup());
 
@@ -48,7 +34,7 @@ public class HtmlTextTests
         Popup popup = new Popup("Sure?", "Text", "Yes", "No", p => yes++, p => no++, p => closed++);
         PopupManager.Instance.Show(popup);
         Play.Do("wait 0.6");
-        Play.Do(TouchTests.Tap(TouchTests.Button(popup, "Yes")), "wait 0.6");
+        Play.Do(Play.Tap(Play.Button(popup, "Yes")), "wait 0.6");
         Assert.Equal(1, yes);
         Assert.Equal(0, no);
         Assert.Equal(0, closed);

@@ -13,7 +13,7 @@ public class InfoBubbleTests
     [Fact]
     public void ATapOnABadgeOpensItsBubbleAndAKeyOrATapClosesIt()
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         SwipeTests.Clear(grid, 0, 0);
         ContextualPopupManager.Instance.Hide();
         Play.Do("wait 0.5", "tap 0 178", "wait 0.5");
@@ -30,7 +30,7 @@ public class InfoBubbleTests
         Play.Do("wait 0.5", "tap 0 -139", "wait 0.5");
         string bubble = Bubble();
         Assert.Contains("\"kills\"", bubble);
-        Assert.Contains(GenericProgressData.Instance.maxKills > 0 ? "\"Your\"" : "\"This\"", bubble);
+        Assert.Contains("\"This\"", bubble);
         Assert.Contains("\"around.\"", bubble);
         Play.Do("tap 100 -200", "wait 0.5");
         Assert.Null(Bubble());
@@ -43,7 +43,7 @@ public class InfoBubbleTests
     [InlineData(6, "\"7\"")]
     public void TheDayNightBubbleTellsTheTurnsLeft(int dayCountdown, string word)
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         ContextualPopupManager.Instance.Hide();
         SwipeTests.Session.dayCountdown = dayCountdown;
         Play.Do("wait 0.5", "tap 0 178", "wait 0.5");

@@ -6,7 +6,7 @@ public class NightTests
     [Fact]
     public void TheFirstNightLasts25TurnsDaybreakWallsTheCharactersAndAFullBlockedBoardBringsTheNight()
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         GameSessionData session = SwipeTests.Session;
         Assert.Equal(25, session.maxDayCount);
         Assert.Equal(24, session.dayCountdown);
@@ -38,7 +38,7 @@ public class NightTests
     [Fact]
     public void AWarningComesBeforeEachEnemyAndTheKillMilestoneBringsABoss()
     {
-        Grid grid = SwipeTests.NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         GameSessionData session = SwipeTests.Session;
         CharacterTile hero = SwipeTests.Clear(grid, 0, 0);
         session.kills = 3;

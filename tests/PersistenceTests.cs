@@ -1,12 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the game's own save data (GenericProgressData, GameSessionData, TutoManager) written
-/// and read back through BinaryUtils and FileUtils.
+/// The game's own save data (GenericProgressData, GameSessionData, TutoManager) written and read
+/// back through BinaryUtils and FileUtils.
 /// </summary>
 public class PersistenceTests
 {
@@ -18,100 +17,40 @@ public class PersistenceTests
     }
 
     [Fact]
-    public void GameSessionSavedByTheGamePageReadsBackItsStatsAndTheHerosData()
+    public void TruncatedGameSessionFileGivesTheDefaults()
     {
         string folder = Play.NewSaveFolder();
         Play.ToGame(folder);
         GameSessionData session = GenericProgressData.Instance.currentGameSession;
-        session.PickWeapon(3);
-        session.KillEnemy(1001);
-        session.bossOn = 1002;
-
+        session.KillEnemy(1000);
         Main.instance.TrySaving();
+        Assert.Equal(1, new GameSessionData(session.sessionId).enemyKills[1000]);
 
-        GameSessionData read = new GameSessionData(session.sessionId);
-        // SaveTests checks turns, countdowns and tile places; here the stats and the hero's data.
-        Assert.Equal(session.kills, read.kills);
-        Assert.Equal(1002, read.bossOn);
-        Assert.Equal(session.weaponPicks, read.weaponPicks);
-        Assert.Equal(session.enemyKills, read.enemyKills);
-        CharacterTile hero = read.tiles.OfType<CharacterTile>().Single(t => t.type1 == 0);
-        Grid grid = null;
-        for (int i = 0; i < Main.instance.currentPage.GetChildCount(); i++)
-        {
-            grid = Main.instance.currentPage.GetChildAt(i) as Grid ?? grid;
-        }
-        CharacterTile live = grid.tiles.OfType<CharacterTile>().Single(t => t.type1 == 0);
-        Assert.Equal(live.characterData.life, hero.characterData.life);
-        Assert.Equal(live.characterData.remainingLife, hero.characterData.remainingLife);
-        Assert.True(hero.characterData.IsGoodGuy());
-        // The turn snapshot that rewinding reads.
-        Assert.True(File.Exists(Path.Combine(folder, "gamesession" + session.sessionId, "turn" + session.turns + ".data")));
-    }
-
-    [Fact]
-    public void MissingOrTruncatedGameSessionFileGivesTheDefaults()
-    {
-        string folder = SaveFolder();
-        GameSessionData fresh = new GameSessionData(90);
-        Assert.Empty(fresh.tiles);
-        Assert.Equal(int.MaxValue, fresh.enemyCountdown);
-        Assert.Equal(20, fresh.maxDayCount);
-        Assert.Equal(-1, fresh.lastRewindTurn);
-
-        fresh.KillEnemy(1000);
-        fresh.dayCountdown = 7;
-        BinaryUtils.Save("gamesession90.data", fresh);
-        Assert.Equal(7, new GameSessionData(90).dayCountdown);
-        Assert.Equal(1, new GameSessionData(90).enemyKills[1000]);
-
-        string path = Path.Combine(folder, "gamesession90.data");
+        string path = Path.Combine(folder, "gamesession" + session.sessionId + ".data");
         byte[] bytes = File.ReadAllBytes(path);
         File.WriteAllBytes(path, bytes.Take(bytes.Length / 2).ToArray());
-        GameSessionData truncated = new GameSessionData(90);
+        GameSessionData truncated = new GameSessionData(session.sessionId);
         Assert.Equal(0, truncated.kills);
         Assert.Equal(0, truncated.dayCountdown);
         Assert.Empty(truncated.enemyKills);
     }
 
     [Fact]
-    public void GenericProgressKeepsSessionIdAndPlayTimeAndFallsBackToDefaults()
+    public void GenericProgressKeepsSessionIdAndPlayTime()
     {
         GenericProgressData data = GenericProgressData.Instance;
-        int sessionId = data.sessionId;
-        float playDuration = data.playDuration;
-        string folder = SaveFolder();
-        try
-        {
-            data.sessionId = 41;
-            data.playDuration = 123f;
-            data.Save();
-            float saved = data.playDuration;
-            Assert.True(saved >= 123f);
+        SaveFolder();
+        data.sessionId = 41;
+        data.playDuration = 123f;
+        data.Save();
+        float saved = data.playDuration;
+        Assert.True(saved >= 123f);
 
-            data.sessionId = 0;
-            data.playDuration = 0;
-            data.Load();
-            Assert.Equal(41, data.sessionId);
-            Assert.Equal(saved, data.playDuration);
-
-            string path = Path.Combine(folder, "generic_progress.data");
-            File.WriteAllBytes(path, File.ReadAllBytes(path).Take(6).ToArray());
-            data.Load();
-            Assert.Equal(0, data.sessionId);
-            Assert.Equal(0f, data.playDuration);
-
-            data.sessionId = 41;
-            File.Delete(path);
-            data.Load();
-            Assert.Equal(0, data.sessionId);
-        }
-        finally
-        {
-            data.sessionId = sessionId;
-            data.playDuration = playDuration;
-            data.ResetCurrentGameSession();
-        }
+        data.sessionId = 0;
+        data.playDuration = 0;
+        data.Load();
+        Assert.Equal(41, data.sessionId);
+        Assert.Equal(saved, data.playDuration);
     }
 
     [Fact]

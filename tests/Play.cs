@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -65,13 +69,19 @@ public static class Play
         return FRenderer.Dump();
     }
 
-    /// <summary>Title page, then a tap, then the game page.</summary>
-    public static void ToGame(string saveFolder = null)
+    /// <summary>
+    /// A first start in-process: the progress and session singletons read back from the new save
+    /// folder through their own calls, then the title page and its tap to the game page.
+    /// </summary>
+    public static PageGame ToGame(string saveFolder = null)
     {
         Start(saveFolder);
+        GenericProgressData.Instance.Load();
+        GenericProgressData.Instance.ResetCurrentGameSession();
         Do("wait 2");
         CloseLeftovers();
         Do("tap 0 0", "wait 3");
+        return (PageGame)Main.instance.currentPage;
     }
 
     /// <summary>
@@ -85,5 +95,56 @@ public static class Play
         {
             PopupManager.Instance.HideTopPopup();
         }
+    }
+
+    /// <summary>Every node under the container, depth-first.</summary>
+    public static IEnumerable<FNode> Nodes(FContainer container)
+    {
+        for (int i = 0; i < container.GetChildCount(); i++)
+        {
+            FNode node = container.GetChildAt(i);
+            yield return node;
+            if (node is FContainer)
+            {
+                foreach (FNode child in Nodes((FContainer)node)) yield return child;
+            }
+        }
+    }
+
+    public static Grid GridOf(Page page)
+    {
+        return Nodes(page).OfType<Grid>().Single();
+    }
+
+    /// <summary>The slice button labelled so under the container.</summary>
+    public static FSliceButton Button(FContainer container, string label)
+    {
+        return Nodes(container).OfType<FSliceButton>().First(b => b.labelA != null && b.labelA.text == label);
+    }
+
+    /// <summary>A player "tap" line at the node's global position.</summary>
+    public static string Tap(FNode node)
+    {
+        Vector2 p = node.LocalToGlobal(Vector2.zero);
+        return string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y);
+    }
+
+    /// <summary>Taps the button whose label shows that text on the screen, then waits a second.</summary>
+    public static string TapLabel(string text)
+    {
+        Match m = Regex.Match(Screen(), "FLabel \"" + Regex.Escape(text) + "\" \\((-?[0-9.]+), (-?[0-9.]+)\\)");
+        Assert.True(m.Success, text + " not on screen");
+        return Do("tap " + m.Groups[1].Value + " " + m.Groups[2].Value, "wait 1");
+    }
+
+    /// <summary>What a call of the game prints, trimmed.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter printed = new StringWriter();
+        Console.SetOut(printed);
+        action();
+        Console.SetOut(console);
+        return printed.ToString().Trim();
     }
 }

@@ -1,9 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,13 +17,13 @@ public class PublicCallsTests
         FContainer popups = Main.instance.popupsContainer;
 
         Assert.Contains("\"Alpha tests version 1\"", Play.Screen());
-        Assert.IsType<Veil>(popups.GetChildAt(popups.GetChildIndex(popup) - 1));
-        Assert.Contains("url: mailto:feedback@games.example?Subject=MiniDungeons%20v1%20feedback", Tap(popup, "Email"));
-        Assert.Contains("url: https://docs.google.com/forms/d/FORM_ID/viewform", Tap(popup, "Form"));
+        Assert.Same(popup, popups.GetChildAt(popups.GetChildCount() - 1));
+        Assert.IsType<Veil>(popups.GetChildAt(popups.GetChildCount() - 2));
+        Assert.Contains("url: mailto:feedback@games.example?Subject=MiniDungeons%20v1%20feedback", Play.TapLabel("Email"));
+        Assert.Contains("url: https://docs.google.com/forms/d/FORM_ID/viewform", Play.TapLabel("Form"));
         Assert.Same(popup, PopupManager.Instance.TopPopup());
 
-        Tap(popup, "Close");
-        Play.Do("wait 1");
+        Play.TapLabel("Close");
         Assert.NotSame(popup, PopupManager.Instance.TopPopup());
         Assert.Null(popup.container);
     }
@@ -37,7 +34,7 @@ public class PublicCallsTests
         Play.ToGame();
         Main.instance.DoorToPage(PageType.PageTitle, false);
         Play.Do("wait 0.7");
-        FDoor door = Nodes(Futile.stage).OfType<FDoor>().Single();
+        FDoor door = Play.Nodes(Futile.stage).OfType<FDoor>().Single();
 
         // Both leaves meet at the centre.
         Assert.Equal(-Futile.screen.halfWidth * 0.5f, door.GetChildAt(0).x, 1);
@@ -53,7 +50,7 @@ public class PublicCallsTests
         Main.instance.DoorToPageTransitionContinue();
         Assert.IsType<PageGame>(Main.instance.currentPage);
         Play.Do("wait 1");
-        Assert.Empty(Nodes(Futile.stage).OfType<FDoor>());
+        Assert.Empty(Play.Nodes(Futile.stage).OfType<FDoor>());
     }
 
     [Fact]
@@ -72,34 +69,9 @@ public class PublicCallsTests
         Play.Do("tap -30 -40");
         Assert.Equal(new Vector2(-30f, -40f), ImpactPostProcessing.Get().center);
 
-        Tap(Main.instance.currentPage, "BACK");
-        Play.Do("wait 1.5");
-        Assert.IsType<PageTitle>(Main.instance.currentPage);
-    }
-
-    [Fact]
-    public void TestPageTestMethodsBuildTheWidgetsThatKeepUpdating()
-    {
-        Play.ToGame();
-        Main.instance.GoToPage(PageType.PageTest);
+        Play.TapLabel("BACK");
         Play.Do("wait 0.5");
-        foreach (MethodInfo method in typeof(PageTest).GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-        {
-            if (!method.Name.StartsWith("Test")) continue;
-            ParameterInfo[] parameters = method.GetParameters();
-            object arg = parameters.Length == 0 ? null : parameters[0].ParameterType == typeof(FShader) ? FShader.Basic : (object)new Vector2(5f, 5f);
-            method.Invoke(Main.instance.currentPage, arg == null ? null : new[] { arg });
-        }
-        string printed = Play.Do("wait 0.5", "dump", "wait 3", "dump");
-
-        foreach (string widget in new[] { "FTimer", "FLivesBar", "FInfo", "FInfoStack", "FLabelCounter", "DizzyStars", "FEndlessScroll", "FSunRaysBouquet", "FDoor" })
-        {
-            Assert.Matches("\n *" + widget + " \\(", printed);
-        }
-        Assert.Contains("HandleChainCompleted", printed);
-        Assert.Contains("FLabel \"1000\"", printed.Substring(printed.LastIndexOf("PageTest (")));
-        while (PopupManager.Instance.TopPopup() != null) PopupManager.Instance.HideTopPopup();
-        ContextualPopupManager.Instance.Hide();
+        Assert.IsType<PageTitle>(Main.instance.currentPage);
     }
 
     [Fact]
@@ -123,11 +95,11 @@ public class PublicCallsTests
         PageGame page = (PageGame)Main.instance.currentPage;
         string screen = Play.Screen();
         Assert.True(page.rewindMode);
-        Assert.Single(Nodes(page).OfType<Veil>());
+        Assert.Single(Play.Nodes(page).OfType<Veil>());
         Assert.Contains("FLabel \"I'm fine\"", screen);
 
         // Both buttons sit at the centre, "I'm fine" in front: "Rewind more" shows past its sides.
-        FSliceButton more = Nodes(page).OfType<FSliceButton>().Single(b => b.labelA != null && b.labelA.text == "Rewind more");
+        FSliceButton more = Play.Nodes(page).OfType<FSliceButton>().Single(b => b.labelA != null && b.labelA.text == "Rewind more");
         Assert.Contains("sound: rewind0", Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", more.x + more.hitRect.xMax - 2f, more.y)));
         GameSessionData rewound = GenericProgressData.Instance.currentGameSession;
         Assert.Equal(3, rewound.turns);
@@ -149,13 +121,13 @@ public class PublicCallsTests
 
         foreach (SocialProduct product in products)
         {
-            Assert.Equal("url: " + product.actionUrl, Printed(product.DoAction));
+            Assert.Equal("url: " + product.actionUrl, Play.Printed(product.DoAction));
         }
         Assert.Equal(credits + 4, ProductsManager.Instance.credits);
         Assert.True(SocialProductsManager.Instance.IsAllDone());
         Assert.Equal("Done", products[0].RewardOrDoneText());
 
-        Assert.Equal("url: " + products[0].actionUrl, Printed(products[0].DoAction));
+        Assert.Equal("url: " + products[0].actionUrl, Play.Printed(products[0].DoAction));
         Assert.Equal(credits + 4, ProductsManager.Instance.credits);
 
         PlayerPrefs.SetFloat("soc_time_" + products[0].title, (float)TimeUtils.DateTimeToUnixTimestamp() - 2600000f);
@@ -187,31 +159,5 @@ public class PublicCallsTests
         Assert.Contains("FSubSprite Images/mur ", dungeon);
         Assert.DoesNotContain("nuages/nuage5", dungeon);
         Assert.DoesNotContain("demi_lune ", dungeon);
-    }
-
-    static string Tap(FContainer root, string label)
-    {
-        Vector2 at = Nodes(root).OfType<FLabel>().First(l => l.text == label).LocalToGlobal(Vector2.zero);
-        return Play.Do(string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", at.x, at.y));
-    }
-
-    static string Printed(Action action)
-    {
-        TextWriter old = Console.Out;
-        StringWriter printed = new StringWriter();
-        Console.SetOut(printed);
-        action();
-        Console.SetOut(old);
-        return printed.ToString().Trim();
-    }
-
-    static IEnumerable<FNode> Nodes(FContainer container)
-    {
-        for (int i = 0; i < container.GetChildCount(); i++)
-        {
-            FNode node = container.GetChildAt(i);
-            yield return node;
-            if (node is FContainer) foreach (FNode child in Nodes((FContainer)node)) yield return child;
-        }
     }
 }

@@ -1,9 +1,10 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Xunit;
 
 /// <summary>
-/// Issue 8, job 7: the game saves after every turn and on quit, and the next start resumes the
+/// The game saves after every turn and on quit, and the next start resumes the
 /// same board.
 /// </summary>
 public class SaveTests
@@ -50,8 +51,8 @@ public class SaveTests
     [Fact]
     public void EveryTurnEndSavesTheSessionThatTheNextReadGivesBack()
     {
-        PageGame page = GameOverTests.FreshGame();
-        Grid grid = GameOverTests.GridOf(page);
+        string folder = Play.NewSaveFolder();
+        Grid grid = Play.GridOf(Play.ToGame(folder));
         GameSessionData session = GenericProgressData.Instance.currentGameSession;
         int turns = session.turns;
         foreach (string key in new[] { "LeftArrow", "UpArrow", "RightArrow", "DownArrow" })
@@ -68,5 +69,22 @@ public class SaveTests
                 saved.tiles.Select(t => t == null ? "" : t.GetType().Name + t.type1 + "@" + t.r + t.c));
         }
         Assert.True(session.turns > turns);
+
+        // The stats and the hero's data, and the turn snapshot that rewinding reads.
+        session.PickWeapon(3);
+        session.KillEnemy(1001);
+        session.bossOn = 1002;
+        Main.instance.TrySaving();
+        GameSessionData read = new GameSessionData(session.sessionId);
+        Assert.Equal(session.kills, read.kills);
+        Assert.Equal(1002, read.bossOn);
+        Assert.Equal(session.weaponPicks, read.weaponPicks);
+        Assert.Equal(session.enemyKills, read.enemyKills);
+        CharacterTile hero = read.tiles.OfType<CharacterTile>().Single(t => t.type1 == 0);
+        CharacterTile live = grid.tiles.OfType<CharacterTile>().Single(t => t.type1 == 0);
+        Assert.Equal(live.characterData.life, hero.characterData.life);
+        Assert.Equal(live.characterData.remainingLife, hero.characterData.remainingLife);
+        Assert.True(hero.characterData.IsGoodGuy());
+        Assert.True(File.Exists(Path.Combine(folder, "gamesession" + session.sessionId, "turn" + session.turns + ".data")));
     }
 }

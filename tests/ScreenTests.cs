@@ -26,8 +26,8 @@ public class ScreenTests
         Play.ToGame();
         Play.Do("resize 960 640", "wait 0.5");
         PageGame page = (PageGame)Main.instance.currentPage;
-        Grid grid = Nodes(page).OfType<Grid>().Single();
-        FPageGameButton[] buttons = Nodes(page).OfType<FPageGameButton>().ToArray();
+        Grid grid = Play.Nodes(page).OfType<Grid>().Single();
+        FPageGameButton[] buttons = Play.Nodes(page).OfType<FPageGameButton>().ToArray();
 
         Assert.Equal(480f, Futile.screen.width);
         // Landscape: the buttons make a column on the left, the grid fills the band beside it.
@@ -39,15 +39,5 @@ public class ScreenTests
         Play.Do("resize 640 960", "wait 0.5");
         Assert.Equal(new Vector2(0f, PageGame.MENU_SIZE * 0.5f), grid.GetPosition());
         Assert.All(buttons, b => Assert.True(b.y < -grid.height * grid.scale * 0.5f && b.y == buttons[0].y));
-    }
-
-    static System.Collections.Generic.IEnumerable<FNode> Nodes(FContainer container)
-    {
-        for (int i = 0; i < container.GetChildCount(); i++)
-        {
-            FNode node = container.GetChildAt(i);
-            yield return node;
-            if (node is FContainer) foreach (FNode child in Nodes((FContainer)node)) yield return child;
-        }
     }
 }

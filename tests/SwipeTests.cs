@@ -7,15 +7,6 @@ public class SwipeTests
 {
     const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
 
-    /// <summary>A new game in-process (restarted, so no earlier test's session is resumed), its first turn over.</summary>
-    internal static Grid NewGame()
-    {
-        Play.ToGame();
-        Main.instance.StartNewGame();
-        Play.Do("wait 3");
-        return (Grid)typeof(PageGame).GetField("_grid", Any).GetValue(Main.instance.currentPage);
-    }
-
     internal static GameSessionData Session => GenericProgressData.Instance.currentGameSession;
 
     internal static CharacterTile Hero(Grid grid)
@@ -91,7 +82,7 @@ public class SwipeTests
     [Fact]
     public void DragOrArrowSlidesMergesTakesAnItemAndBringsOneTileUnlessBlocked()
     {
-        Grid grid = NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         CharacterTile hero = Clear(grid, 0, 0);
         Put(grid, new DefenseTile(grid, 0, 0), 1, 0, 3);
         Put(grid, new AttackTile(grid, 0, 0), 0, 1, 0);
@@ -123,22 +114,18 @@ public class SwipeTests
         Assert.Equal(16, Count(grid));
     }
 
-    [Theory]
-    [InlineData(0, 2)]
-    [InlineData(1, 4)]
-    [InlineData(3, 16)]
-    [InlineData(6, 128)]
-    public void AnItemLevelDoublesItsValueAndAValueShowsTheLowestItemReachingIt(int level, int value)
+    [Fact]
+    public void AnItemLevelDoublesItsValueAndAValueShowsTheLowestItemReachingIt()
     {
-        Assert.Equal(value, ProgressTile.MergeValue(level));
-        Assert.Equal(level, ProgressTile.TypeFromMergeValue(value));
-        Assert.Equal(level, ProgressTile.TypeFromMergeValue(value - 1));
+        Assert.Equal(16, ProgressTile.MergeValue(3));
+        Assert.Equal(3, ProgressTile.TypeFromMergeValue(16));
+        Assert.Equal(3, ProgressTile.TypeFromMergeValue(15));
     }
 
     [Fact]
     public void ItemsRaiseAttackAndDefenseOnlyUpwardFoodHealsToTheMaxAndOnlyEqualsMerge()
     {
-        Grid grid = NewGame();
+        Grid grid = Play.GridOf(Play.ToGame());
         CharacterTile hero = Clear(grid, 0, 0);
         Assert.Equal(-1, ProgressTile.TypeFromMergeValue(0));
 

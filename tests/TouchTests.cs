@@ -1,43 +1,11 @@
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 3: Futile's touch dispatch and resize signal as the game's own nodes (Veil, Popup,
+/// Futile's touch dispatch and resize signal as the game's own nodes (Veil, Popup,
 /// FPageGameButton, Page) use them.
 /// </summary>
 public class TouchTests
 {
-    /// <summary>Every node under the container, depth-first.</summary>
-    public static IEnumerable<FNode> All(FContainer container)
-    {
-        for (int i = 0; i < container.GetChildCount(); i++)
-        {
-            FNode node = container.GetChildAt(i);
-            yield return node;
-            if (node is FContainer)
-            {
-                foreach (FNode child in All((FContainer)node)) yield return child;
-            }
-        }
-    }
-
-    /// <summary>The slice button labelled so under the container.</summary>
-    public static FSliceButton Button(FContainer container, string label)
-    {
-        return All(container).OfType<FSliceButton>().First(b => b.labelA != null && b.labelA.text == label);
-    }
-
-    /// <summary>A player "tap" line at the node's global position.</summary>
-    public static string Tap(FNode node)
-    {
-        Vector2 p = node.LocalToGlobal(Vector2.zero);
-        return string.Format(CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y);
-    }
-
     [Fact]
     public void GameButtonUnderTheTutorialVeilIsNotTouchedThenMutesOnceTheVeilIsGone()
     {

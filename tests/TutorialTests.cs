@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8, job 5: tutorials shown at the end of a turn, remembered in the save folder; the
+/// Tutorials shown at the end of a turn, remembered in the save folder; the
 /// TutoManager queue rules they rest on.
 /// </summary>
 public class TutorialTests

@@ -61,11 +61,6 @@ public class FContainer : FNode
         return _childNodes.Count;
     }
 
-    public int GetChildIndex(FNode node)
-    {
-        return _childNodes.IndexOf(node);
-    }
-
     /// <summary>
     /// Reorders a child of this container without any stage notification.
     /// </summary>

@@ -7,13 +7,11 @@ namespace UnityEngine
     /// <summary>The running application: OpenURL prints, Quit ends the frame loop.</summary>
     public static class Application
     {
-        public const RuntimePlatform DefaultPlatform = RuntimePlatform.Android;
-
         /// <summary>The game's version string, shown by the credits page.</summary>
         public static string version { get { return "1.0"; } }
 
-        /// <summary>Android by default, as on the device the game targets; tests may change it.</summary>
-        public static RuntimePlatform platform { get; set; } = DefaultPlatform;
+        /// <summary>Android, as on the device the game targets.</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>
         /// The folder named by the environment variable GAME_DATA_PATH, else "save" under the working

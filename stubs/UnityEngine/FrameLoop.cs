@@ -39,7 +39,6 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Screen.Reset();
-            Application.platform = Application.DefaultPlatform;
             Social.Reset();
             PlayerPrefs.Forget();
             hasQuit = false;

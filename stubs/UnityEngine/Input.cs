@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get { return new Vector3(_mousePosition.x, _mousePosition.y, 0f); } }
 
-        public static bool multiTouchEnabled { get; set; }
-
         /// <summary>True in the frame where a key or mouse button went down.</summary>
         public static bool anyKeyDown
         {
@@ -84,7 +82,6 @@ namespace UnityEngine
             _buttonBefore = false;
             _keysPending.Clear();
             _keysDown.Clear();
-            multiTouchEnabled = false;
         }
     }
 }
