@@ -2,7 +2,7 @@
 
 /// <summary>
 /// A disc that casts a shadow in an FLightSourceShadow layer: x and y are its centre in that layer's
-/// space, radius its size. Remove takes it out of the layer.
+/// space, radius its size. Nothing is drawn, so the layer keeps nothing and Remove has nothing to undo.
 /// </summary>
 public class CircleShadowSource
 {
