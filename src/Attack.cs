@@ -16,7 +16,7 @@ public class Attack : FContainer {
 
 		// get cursor position
 		_cursor = new Vector2(0.0f, 0.0f);
-    	float	rad = 180.0f * RXRandom.Range(0, 2);
+    	float	rad = Mathf.PI * RXRandom.Range(0f, 2f);
 		_cursor.x = center.x + Mathf.Cos(rad) * radius;
 		_cursor.y = center.y + Mathf.Sin(rad) * radius;
 	

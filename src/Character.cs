@@ -103,6 +103,9 @@ public class Character : FLayoutContainer, IBye {
 		this._height = this._sprite.textureRect.height;
 		this._status.Reuse(this);
 		this._status.alpha = 1f;
+		// Glow or Additive left on by the previous owner: the hole shader and the status come back.
+		this._sprite.shader = this._shader;
+		this._status.isVisible = true;
 		this.UpdateStatus();
 	}
 
@@ -305,7 +308,9 @@ public class Character : FLayoutContainer, IBye {
 			}
 			if (full) {
 				// While this callback is pending, UpdateStatus prefers the fight frame;
-				// HandleFightStateOver clears it and restores the health frame.
+				// HandleFightStateOver clears it and restores the health frame. A callback still
+				// pending from an earlier hit is stopped, so the frame lasts from the last hit.
+				ResetFightState();
 				this._fightingStateCallback = Futile.instance.StartDelayedCallback(this.HandleFightStateOver, duration);
 				this.UpdateStatus();
 			}
@@ -380,21 +385,26 @@ public class Character : FLayoutContainer, IBye {
 	/// Hits that land within 500 ms add up on the same label. For example, 3 then 2 shows "-5".
 	/// </summary>
 	protected void ShowDamageLabel(int count) {
-		if (this._damageLabel != null) {
-			this._currentDamageLabelCount += count;
-			this._damageLabel.text = "-" + this._currentDamageLabelCount;
-		} else {
-			this._currentDamageLabelCount = count;
-			Vector2 pos = LocalToGlobal(Vector2.zero);
-			this._damageLabel = FxGameUtils.TextNote("-" + this._currentDamageLabelCount, pos, DAMAGE_COLOR);
-            // The timer runs on a thread-pool thread after 500 ms, once only, since a period of -1
-            // disables repeats. It only clears these fields, so the next hit starts a new label.
-            this._damageLabelTimer = new System.Threading.Timer(obj => {
-                this._damageLabelTimer.Dispose();
-                this._damageLabelTimer = null;
-                this._damageLabel = null;
-                this._currentDamageLabelCount = 0;
-            }, null, 500, -1);
+		// The timer clears these fields on a thread-pool thread: both sides hold the lock.
+		lock (this) {
+			if (this._damageLabel != null) {
+				this._currentDamageLabelCount += count;
+				this._damageLabel.text = "-" + this._currentDamageLabelCount;
+			} else {
+				this._currentDamageLabelCount = count;
+				Vector2 pos = LocalToGlobal(Vector2.zero);
+				this._damageLabel = FxGameUtils.TextNote("-" + this._currentDamageLabelCount, pos, DAMAGE_COLOR);
+				// The timer runs on a thread-pool thread after 500 ms, once only, since a period of -1
+				// disables repeats. It only clears these fields, so the next hit starts a new label.
+				this._damageLabelTimer = new System.Threading.Timer(obj => {
+					lock (this) {
+						this._damageLabelTimer.Dispose();
+						this._damageLabelTimer = null;
+						this._damageLabel = null;
+						this._currentDamageLabelCount = 0;
+					}
+				}, null, 500, -1);
+			}
 		}
     }
 	

@@ -179,25 +179,32 @@ public class CharacterData
 	{
 		if (character!=null)
 		{
-			// Hits arriving while a label is on screen add to the same number instead of stacking
-			// new labels.
-			if (_damageLabel!=null)
+			// The timer clears these fields on a thread-pool thread: both sides hold the lock.
+			lock (this)
 			{
-				_currentDamageLabelCount += count;
-				_damageLabel.text = "-" + _currentDamageLabelCount;
-			}
-			else
-			{
-				_currentDamageLabelCount = count;
-				Vector2 position = character.LocalToGlobal(Vector2.zero);
-				_damageLabel = FxGameUtils.TextNote( "-" + _currentDamageLabelCount, position, DAMAGE_COLOR );
-				// About 500 ms later the label is released, so the next hit starts a new count.
-				_damageLabelTimer = new Timer( (obj) => {
-					_damageLabelTimer.Dispose();
-					_damageLabelTimer = null;
-					_damageLabel = null;
-					_currentDamageLabelCount=0;
-				}, null, 500, -1);
+				// Hits arriving while a label is on screen add to the same number instead of stacking
+				// new labels.
+				if (_damageLabel!=null)
+				{
+					_currentDamageLabelCount += count;
+					_damageLabel.text = "-" + _currentDamageLabelCount;
+				}
+				else
+				{
+					_currentDamageLabelCount = count;
+					Vector2 position = character.LocalToGlobal(Vector2.zero);
+					_damageLabel = FxGameUtils.TextNote( "-" + _currentDamageLabelCount, position, DAMAGE_COLOR );
+					// About 500 ms later the label is released, so the next hit starts a new count.
+					_damageLabelTimer = new Timer( (obj) => {
+						lock (this)
+						{
+							_damageLabelTimer.Dispose();
+							_damageLabelTimer = null;
+							_damageLabel = null;
+							_currentDamageLabelCount=0;
+						}
+					}, null, 500, -1);
+				}
 			}
 		}
 	}
@@ -228,29 +235,36 @@ public class CharacterData
 	{
 		if (character!=null)
 		{
-			if (_healLabel!=null)
+			// The timer clears these fields on a thread-pool thread: both sides hold the lock.
+			lock (this)
 			{
-				_currentHealLabelCount += count;
-				_healLabel.text = "+" + _currentHealLabelCount;
-			}
-			else
-			{
-				_currentHealLabelCount = count;
-				Vector2 position = Vector2.zero;
-				// Moved down a quarter tile when a damage label is up, so the two numbers don't
-				// overlap.
-				if (_damageLabel!=null)
+				if (_healLabel!=null)
 				{
-					position.y -= Config.tileSize*0.25f;
+					_currentHealLabelCount += count;
+					_healLabel.text = "+" + _currentHealLabelCount;
 				}
-				position = character.LocalToGlobal(position);
-				_healLabel = FxGameUtils.TextNote( "+" + _currentHealLabelCount, position, HEAL_COLOR );
-				_healLabelTimer = new Timer( (obj) => {
-					_healLabelTimer.Dispose();
-					_healLabelTimer = null;
-					_healLabel = null;
-					_currentHealLabelCount = 0;
-				}, null, 500, -1);
+				else
+				{
+					_currentHealLabelCount = count;
+					Vector2 position = Vector2.zero;
+					// Moved down a quarter tile when a damage label is up, so the two numbers don't
+					// overlap.
+					if (_damageLabel!=null)
+					{
+						position.y -= Config.tileSize*0.25f;
+					}
+					position = character.LocalToGlobal(position);
+					_healLabel = FxGameUtils.TextNote( "+" + _currentHealLabelCount, position, HEAL_COLOR );
+					_healLabelTimer = new Timer( (obj) => {
+						lock (this)
+						{
+							_healLabelTimer.Dispose();
+							_healLabelTimer = null;
+							_healLabel = null;
+							_currentHealLabelCount = 0;
+						}
+					}, null, 500, -1);
+				}
 			}
 		}
 	}
@@ -311,13 +325,13 @@ public class CharacterData
             damage = this._attack - enemy.defense;
         if (damage > 0) {
 			
-			enemy.character.ShowLifeDamage(damage);
+			if (enemy.character!=null) enemy.character.ShowLifeDamage(damage);
             enemy.remainingLife -= damage;
             if (enemy.defense > 0) {
 				if (enemy.character!=null) enemy.character.ShowShieldDamage(enemy.defense, defense);
             }
             enemy.defense = 0;
-			enemy.character.tile.CheckDowngrade();
+			if (enemy.character!=null) enemy.character.tile.CheckDowngrade();
         } else {
             enemy.defense -= _attack;
 			if (enemy.character!=null) enemy.character.ShowShieldDamage(this._attack, defense);
@@ -522,6 +536,8 @@ public class CharacterData
 		if (maxTurns<0){
 			if (addedSkill.remainingTurns>addedSkill.maxTurns){
 				maxTurns = addedSkill.remainingTurns;
+			} else {
+				maxTurns = addedSkill.maxTurns;
 			}
 		}
 		

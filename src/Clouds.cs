@@ -130,6 +130,8 @@ public class Clouds : FContainer
 			for (int i = 0; i < _count; i++) {
 				var cloud = _clouds [i];
 				var pos = _cloudPositions [i];
+				// Back to the rest height, so a cloud caught mid-bob does not bob lower each time.
+				cloud.y = pos.y;
 				GoTweenConfig conf = new GoTweenConfig ()
 					.floatProp ("x", pos.x);
 				conf.setEaseType (GoEaseType.ExpoOut);
@@ -162,6 +164,7 @@ public class Clouds : FContainer
 			}
 			conf.setEaseType (GoEaseType.ExpoIn);
 			_cloudAnims.Add (Go.to (cloud, 1.2f, conf));
+			cloud.y = _cloudPositions [i].y;
 			cloud.Anim (true);
 		}
 	}

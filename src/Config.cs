@@ -152,8 +152,8 @@ public static class Config
 		paperButtonsTextParams.lineHeightOffset = 0f;
 		
 		bigTextParams = new FTextParams();
-		paperButtonsTextParams.kerningOffset = kerningOffset;
-		paperButtonsTextParams.lineHeightOffset = 0f;
+		bigTextParams.kerningOffset = kerningOffset;
+		bigTextParams.lineHeightOffset = 0f;
 		
 	}
 }

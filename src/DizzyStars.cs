@@ -136,7 +136,9 @@ public class DizzyStars : FSizedContainer
             _removeAfter = removeAfter;
             _running = true;
             // Subscribed once per run because of the _running guard; StopHandleUpdate or removal
-            // from the stage unsubscribes it.
+            // from the stage unsubscribes it. A Stop still fading out left it subscribed, and its
+            // StopHandleUpdate is destroyed below, so that subscription is dropped first.
+            Futile.instance.SignalUpdate -= HandleUpdate;
             Futile.instance.SignalUpdate += HandleUpdate;
             // A fade-out still in flight from an earlier Stop is destroyed so it cannot drive
             // alpha down again or call StopHandleUpdate mid-run.
@@ -210,9 +212,8 @@ public class DizzyStars : FSizedContainer
         var i = arr.Count;
         while (i-- > 0)
         {
-            var j = i - 1;
-            // The inner loop starts at i - 2, so the element right before i is never compared with
-            // it.
+            var j = i;
+            // Compares i with every element before it, from i - 1 down to 0.
             while (j-- > 0)
             {
                 if (arr[j].y < arr[i].y)

@@ -658,6 +658,8 @@ public class DynamicBackground : FContainer
     /// </summary>
     public void BadCloudsOut()
     {
+        // A slide-in still running would drive x against the slide-out.
+        CancelBadCloudsAnims();
         if (_badCloudLeft.isVisible)
         {
             // The hide callback is attached only to the left tween and hides both clouds, so the
@@ -746,8 +748,10 @@ public class DynamicBackground : FContainer
                         _spriteMoon.Start();
                     }
                 }
-                // The clouds are handled by Out and In above, not by this visibility switch.
-                _stars.isVisible = _ground.isVisible = _sky.isVisible = _overSky.isVisible = ! _modeDungeon;
+                // The clouds are handled by Out and In above, not by this visibility switch; out of
+                // dungeon mode the sun and moon layer keeps what UpdateSunMoonCycle set.
+                _stars.isVisible = _ground.isVisible = _sky.isVisible = ! _modeDungeon;
+                if (_modeDungeon) _overSky.isVisible = false;
             }
         }
     }

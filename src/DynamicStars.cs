@@ -90,6 +90,15 @@ public class DynamicStars : FContainer
         }
     }
 
+    public override void HandleAddedToStage()
+    {
+        // Back on the stage while visible, the handler dropped at removal is subscribed again,
+        // once.
+        Futile.instance.SignalUpdate -= HandleUpdate;
+        if (_isVisible) Futile.instance.SignalUpdate += HandleUpdate;
+        base.HandleAddedToStage();
+    }
+
     public override void HandleRemovedFromStage()
     {
         // Removing a delegate that was never added does nothing, so this is harmless when hidden.

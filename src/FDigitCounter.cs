@@ -47,11 +47,11 @@ public class FDigitCounter : FLayoutContainer {
 			FLabel label = _labels[i];
 			int digit = value % 10;
 			string unitText = string.Empty + digit;
+			// The new digit is kept in data until the label has squashed to zero height, then
+			// SwapUnit applies it; a squash still running then applies the latest digit.
+			label.data = unitText;
 			if ( !unitText.Equals(label.text) ) {
 				if ( animated ) {
-					// The new digit is kept in data until the label has squashed to zero height,
-					// then SwapUnit applies it.
-					label.data = unitText;
 					GoTweenConfig goTweenConfig = new GoTweenConfig()
 						.floatProp( "scaleY", 0, false ) // false = not relative prop
 						.onComplete(SwapUnit);

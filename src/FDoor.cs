@@ -117,17 +117,17 @@ public class FDoor : FContainer
     public void Update()
     {
         // A half-done move is snapped to its destination, so the layout below always lands on a
-        // rest position.
+        // rest position; the move's completion (popup, transition action, removal) still runs.
         CancelAnims();
 
         // Reset position
         if (_state == FDoorState.Closing)
         {
-            _state = FDoorState.Closed;
+            HandleClosed(null);
         }
         else if (_state == FDoorState.Opening)
         {
-            _state = FDoorState.Opened;
+            HandleOpened(null);
         }
 
         // Side fill

@@ -83,13 +83,13 @@ public class FTimer : FLayoutContainer {
 		// accumulate drift.
 		float newValue = _startCountdownSeconds - (float)(now-_startCoutdownTime);
 		seconds = newValue;
-		// Ticking stops once under one second remains, so the final set to 0 happens here.
-		if (_seconds >= 1) Futile.instance.StartDelayedCallback(HandleTick, DurationToNextTick());
+		// Ticking stops once 0 is reached; the last tick lands just past 0, which clamps to 0.
+		if (_seconds > 0) Futile.instance.StartDelayedCallback(HandleTick, DurationToNextTick());
 	}
 	
 	protected float DurationToNextTick() {
-		// Aims at 0.9 past the lower whole second. For example, 12.3 gives 1.4 and 12.95 gives
-		// 1.05, so the tick lands just before the digit flips.
-		return _seconds - ( Mathf.Floor(_seconds) - 0.9f );
+		// Aims 0.1 below the current whole second: 12.3 gives 0.4 and 12.95 gives 1.05, both
+		// landing at 11.9, just after the digit flips to 11.
+		return _seconds - ( Mathf.Floor(_seconds) - 0.1f );
 	}
 }

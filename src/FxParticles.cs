@@ -117,7 +117,7 @@ public class FxParticles
     {
         // With a zero speed, as from the overload above, each star gets a random drift and
         // rotation; otherwise every star shares the given velocity.
-        bool hasSpeed = speed.x != 0f && speed.y != 0f;
+        bool hasSpeed = speed.x != 0f || speed.y != 0f;
         for (int i = 0; i < count; i++)
         {
             FParticleDefinition particle = new FParticleDefinition("pstar4");

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -410,7 +411,7 @@ public class GameSessionData : IBinarySerializable
 	public string ToJson()
 	{
 		string json = "{\"sessionId\":" + _sessionId + ",\"kills\":" + kills + ",\"turns\":" + turns + ",\"died\":" + died + ",\"rewinds\":" + rewindCount;
-		json += ",\"started\":\"" + new DateTime(dateTicks).ToLocalTime().ToShortDateString() + "\",\"durationSeconds\":" + (endingPlayDuration - startingPlayDuration);
+		json += ",\"started\":\"" + new DateTime(dateTicks).ToLocalTime().ToShortDateString() + "\",\"durationSeconds\":" + (endingPlayDuration - startingPlayDuration).ToString(CultureInfo.InvariantCulture);
 		json += ",\"weapon_picks\":{";
 		bool first = true;
 		foreach (KeyValuePair<int, int> kvp in weaponPicks)

@@ -1336,15 +1336,15 @@ public class Grid : FSizedContainer, IBye {
 				shuoldModuleDowner = true;
 				_enemyCountdown = 9;
 				_dangerZoneCountdown = 6;
-			} else if (getCurrentHeroTile ().characterData.attack > 4) {
-				_enemyCountdown = RXRandom.Range (5, 11);
-				_dangerZoneCountdown = 6;
-			} else if (getCurrentHeroTile ().characterData.attack > 8) {
-				_enemyCountdown = RXRandom.Range (4, 8);
-				_dangerZoneCountdown = 5;
 			} else if (getCurrentHeroTile ().characterData.attack > 16) {
 				_enemyCountdown = RXRandom.Range (3, 7);
 				_dangerZoneCountdown = 4;
+			} else if (getCurrentHeroTile ().characterData.attack > 8) {
+				_enemyCountdown = RXRandom.Range (4, 8);
+				_dangerZoneCountdown = 5;
+			} else if (getCurrentHeroTile ().characterData.attack > 4) {
+				_enemyCountdown = RXRandom.Range (5, 11);
+				_dangerZoneCountdown = 6;
 			} else {
 				_enemyCountdown = RXRandom.Range (6, 12);
 				_dangerZoneCountdown = 7;
@@ -1569,12 +1569,12 @@ public class Grid : FSizedContainer, IBye {
 
 		if (getCurrentHeroTile () == null) {
 			attackChanceTime = 0.4f;
-		} else if (getCurrentHeroTile ().characterData.attack > 4) {
-			attackChanceTime = 0.28f;
-		} else if (getCurrentHeroTile ().characterData.attack > 8) {
-			attackChanceTime = 0.16f;
 		} else if (getCurrentHeroTile ().characterData.attack > 16) {
 			attackChanceTime = 0.09f;
+		} else if (getCurrentHeroTile ().characterData.attack > 8) {
+			attackChanceTime = 0.16f;
+		} else if (getCurrentHeroTile ().characterData.attack > 4) {
+			attackChanceTime = 0.28f;
 		} else {
 			attackChanceTime = 0.4f;
 		}

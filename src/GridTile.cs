@@ -502,7 +502,23 @@ public class GridTile : FContainer, IBye
 			shadowSource.Remove();
 		}
 
-        DiscardBg(false);
+        // A glow still oscillating or easing stops updating the tile it left.
+        Futile.instance.SignalUpdate -= HandleGlowOscillate;
+        Futile.instance.SignalUpdate -= HandleGlowOscillateTransition;
+        _glowOscillating = _oscilateTransitionOn = false;
+
+        // A delayed SetBg still pending would add a background to a tile no longer on the grid.
+        if(_setBgDelay != null)
+        {
+            Futile.instance.StopDelayedCall(_setBgDelay);
+            _setBgDelay = null;
+        }
+
+        // After Remove's DiscardBg(true) the background is already shrinking away on its own.
+        if(_bg != null)
+        {
+            DiscardBg(false);
+        }
 	}
 		
     virtual public void DiscardBg(bool anim)

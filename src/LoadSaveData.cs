@@ -11,12 +11,11 @@ public class LoadSaveData : IBinarySerializable
 	protected static string fileName;
 
 	/// <summary>
-	/// The instance is built before fileName is assigned, so the constructor's Load runs with a
-	/// null fileName.
+	/// fileName is assigned before the instance is built, so the constructor's Load reads that file.
 	/// </summary>
 	static LoadSaveData(){
-		instance = new LoadSaveData();
 		fileName = "TODO";
+		instance = new LoadSaveData();
 	}
 
 	private LoadSaveData(){

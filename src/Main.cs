@@ -135,7 +135,9 @@ public class Main : MonoBehaviour
         }
         catch (OutOfMemoryException)
         {
+            // The retry calls InitEnd once everything is loaded.
             Futile.instance.StartDelayedCallback(LoadThings, 0.5f);
+            return;
         }
         InitEnd();
     }

@@ -112,9 +112,9 @@ public class Page : FLayoutContainer, IBye
     }
     protected virtual void CheckKeyboard()
     {
-        // Any key other than a mouse button closes a contextual popup that has been shown long
-        // enough.
-        if (Input.anyKeyDown && !Input.GetKeyDown(KeyCode.Mouse0) && !Input.GetKeyDown(KeyCode.Mouse1) && !Input.GetKeyDown(KeyCode.Mouse2) && !Input.GetKeyDown(KeyCode.Mouse3))
+        // Any key other than a mouse button or Escape closes a contextual popup that has been shown
+        // long enough.
+        if (Input.anyKeyDown && !Input.GetKeyDown(KeyCode.Escape) && !Input.GetKeyDown(KeyCode.Mouse0) && !Input.GetKeyDown(KeyCode.Mouse1) && !Input.GetKeyDown(KeyCode.Mouse2) && !Input.GetKeyDown(KeyCode.Mouse3))
         {
             ContextualPopupManager.Instance.HideIfMinimumDisplayDuration();
         }

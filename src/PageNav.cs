@@ -29,15 +29,12 @@ public class PageNav : Page
 
     public override void HandleAddedToStage()
     {
-        // Page.HandleAddedToStage adds HandleUpdate too, so it is subscribed twice and runs twice
-        // per frame while on stage.
-        Futile.instance.SignalUpdate += HandleUpdate;
+        // Page.HandleAddedToStage subscribes HandleUpdate, once.
         Futile.screen.SignalResize += HandleResize;
         base.HandleAddedToStage();
     }
     public override void HandleRemovedFromStage()
     {
-        Futile.instance.SignalUpdate -= HandleUpdate;
         Futile.screen.SignalResize -= HandleResize;
         base.HandleRemovedFromStage();
     }

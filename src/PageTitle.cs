@@ -71,7 +71,7 @@ public class PageTitle : Page {
 		
 		// Tween targets are captured before the sprite is shrunk to 93% and lowered by 5, so it
 		// grows back to its laid-out size and place over 7 seconds.
-		GoTweenConfig conf = new GoTweenConfig().floatProp("scale", _titleSprite.scale).floatProp("y", _titleSprite.y+5);
+		GoTweenConfig conf = new GoTweenConfig().floatProp("scale", _titleSprite.scale).floatProp("y", _titleSprite.y);
 		_titleSprite.scale *= 0.93f;
 		_titleSprite.y -= 5;
 		Go.to(_titleSprite, 7, conf);

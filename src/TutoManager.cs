@@ -60,8 +60,7 @@ public class TutoManager
 	
 	public bool RequestShowTutoNow(TutoType type, float delay, FNode node, Vector2 nodeOffset, Action<Tuto> tutoShowAction, Action<Tuto> tutoValidAction = null, float pointerMargin = 30){
 		if(!IsTutoAlreadyShown(type)){
-			// nodeOffset is ignored here and Vector2.zero is used instead.
-			Tuto tuto = new Tuto(type, node, Vector2.zero, tutoShowAction, tutoValidAction, pointerMargin);
+			Tuto tuto = new Tuto(type, node, nodeOffset, tutoShowAction, tutoValidAction, pointerMargin);
 			if(tuto.IsStillValid()){
 				Debug.Log("TutoManager show type=" + tuto.type);
 				// A delay of zero or less shows the tutorial synchronously.

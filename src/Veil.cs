@@ -125,6 +125,7 @@ public class Veil : FContainer
         if(_spriteHole != null)
         {
             _spriteHole.RemoveFromContainer();
+            _spriteHole = null;
         }
 
         // null removes the cut-out and restores the basic shader.

@@ -29,4 +29,19 @@ public class CreditsTests
         Assert.Equal(3, screens.Length);
         Assert.Contains("PageGame (", screens[2]);
     }
+
+    [Fact]
+    public void EscapeOnCreditsClosesABubbleAndOnlyTheNextEscapeGoesBack()
+    {
+        Play.ToGame();
+        ContextualPopupManager.Instance.Hide();
+        Play.Do("tap -80 -204", "wait 1", "tap 0 96", "wait 1");
+        Assert.IsType<PageCredits>(Main.instance.currentPage);
+        ContextualPopupManager.Instance.Show("Hello", 100f, UnityEngine.Vector2.zero, null);
+        Play.Do("wait 1.5", "key Escape", "wait 1");
+        Assert.False(ContextualPopupManager.Instance.IsABubbleDisplayed());
+        Assert.IsType<PageCredits>(Main.instance.currentPage);
+        Play.Do("key Escape", "wait 1");
+        Assert.IsType<PageGame>(Main.instance.currentPage);
+    }
 }

@@ -56,6 +56,22 @@ public class FightTests
     }
 
     [Fact]
+    public void ACopyWithNoViewTakesTheHitAndAnUncappedRepeatKeepsTheSkillsMaxTurns()
+    {
+        CharacterData hero = new CharacterData(Levels.Instance.GetCharacter(0));
+        CharacterData copy = new CharacterData(Levels.Instance.GetCharacter(1000)).Clone();
+        hero.attack = 5;
+        hero.AttackEnemy(copy);
+        Assert.Equal(copy.life - 5, copy.remainingLife);
+
+        copy.AddTemporarySkill(CharacterDataSkills.GoodGuy, 5);
+        copy.EndOfTurn(2);
+        copy.AddTemporarySkill(CharacterDataSkills.GoodGuy, 1, -1);
+        Assert.Equal(4, copy.temporarySkills[0].remainingTurns);
+        Assert.Equal(5, copy.temporarySkills[0].maxTurns);
+    }
+
+    [Fact]
     public void OnlyFoesFightAndWallsStopFights()
     {
         Grid grid = Play.GridOf(Play.ToGame());

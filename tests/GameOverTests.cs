@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.Text.Json;
 using Xunit;
 
 /// <summary>
@@ -56,7 +58,15 @@ public class GameOverTests
         Play.ToGame();
         GenericProgressData progress = GenericProgressData.Instance;
         progress.currentGameSession.kills = 5;
-        progress.GameOver();
+        // The session's log stays JSON where the decimal separator is a comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+        string log = Play.Printed(progress.GameOver);
+        CultureInfo.CurrentCulture = culture;
+        log = log.Substring(log.IndexOf("log: "));
+        JsonElement json = JsonDocument.Parse(log.Substring(log.IndexOf('{'))).RootElement;
+        Assert.Equal(5, json.GetProperty("kills").GetInt32());
+        Assert.True(json.GetProperty("durationSeconds").GetDouble() > 0);
         Main.instance.StartNewGame();
         Play.Do("wait 3");
 

@@ -66,6 +66,17 @@ public class NightTests
         Assert.Equal(2, session.bossOn);
     }
 
+    [Fact]
+    public void ATileRemovedBeforeItsWallsShowLeavesNoWallsBehind()
+    {
+        Grid grid = Play.GridOf(Play.ToGame());
+        SwipeTests.Clear(grid, 0, 0);
+        CharacterTile enemy = SwipeTests.Put(grid, new CharacterTile(grid, 0, 0), 1000, 3, 0);
+        enemy.SetWallsProtection(true);
+        enemy.Remove();
+        Assert.DoesNotContain("bg_castle", Play.Do("wait 0.5", "dump"));
+    }
+
     static int CountEnemies(Grid grid)
     {
         return Array.FindAll(grid.tiles, t => t is CharacterTile c && c.type1 >= 1000).Length;

@@ -51,6 +51,13 @@ public class PublicCallsTests
         Assert.IsType<PageGame>(Main.instance.currentPage);
         Play.Do("wait 1");
         Assert.Empty(Play.Nodes(Futile.stage).OfType<FDoor>());
+
+        // A layout while the door closes still runs the transition.
+        Main.instance.DoorToPage(PageType.PageTitle, false);
+        Play.Do("wait 0.2");
+        Play.Nodes(Futile.stage).OfType<FDoor>().Single().Update();
+        Play.Do("wait 1.5");
+        Assert.IsType<PageTitle>(Main.instance.currentPage);
     }
 
     [Fact]
@@ -159,5 +166,64 @@ public class PublicCallsTests
         Assert.Contains("FSubSprite Images/mur ", dungeon);
         Assert.DoesNotContain("nuages/nuage5", dungeon);
         Assert.DoesNotContain("demi_lune ", dungeon);
+    }
+
+    [Fact]
+    public void APooledCharacterComesBackWithoutTheGlowOfItsLastOwner()
+    {
+        CharacterTile hero = Play.GridOf(Play.ToGame()).GetRemainingHero();
+        Character character = hero.character;
+        character.Glow(true);
+        character.Reuse(hero.characterData, "hero", hero);
+        Assert.True(character.status.isVisible);
+        Assert.IsType<FAtlasHolesShader>(character.sprite.shader);
+    }
+
+    [Fact]
+    public void CountersTimersStarsAndDizzyStarsEndWhereTheyWereSent()
+    {
+        Play.ToGame();
+        FDigitCounter counter = new FDigitCounter(2, "helvetica48", Config.textParams, 40f);
+        FTimer timer = new FTimer("helvetica48", Config.textParams, 40f);
+        DizzyStars dizzy = new DizzyStars(6);
+        Futile.stage.AddChild(counter);
+        Futile.stage.AddChild(timer);
+        Futile.stage.AddChild(dizzy);
+
+        // Back to the shown digit before its squash ends.
+        counter.val = 5;
+        Play.Do("wait 0.02");
+        counter.val = 0;
+        Play.Do("wait 0.5");
+        Assert.Equal("0", Play.Nodes(counter).OfType<FLabel>().Last().text);
+
+        // The count-down follows real time down to 0.
+        timer.seconds = 1.5f;
+        timer.CountDownGo();
+        for (int i = 0; i < 30 && timer.seconds > 0; i++)
+        {
+            System.Threading.Thread.Sleep(100);
+            Play.Do("wait 0.1");
+        }
+        Assert.Equal(0f, timer.seconds);
+
+        // A horizontal speed is kept.
+        FxParticles.Stars(Vector2.zero, 1, 0f, Color.white, FxParticles.COLOR_ZERO, new Vector2(60f, 0f), 1f, true);
+        FParticleSystem.Particle star = Main.instance.particles.particles.Last();
+        Play.Do("wait 0.2");
+        Assert.Equal(12f, star.x, 1);
+        Assert.Equal(0f, star.y, 1);
+
+        // Started again while fading out, the stars still stop.
+        dizzy.Start(80f, 5f, 0.2f, false);
+        Play.Do("wait 0.5");
+        dizzy.Stop();
+        dizzy.Start(80f, 5f, 0.2f, false);
+        Play.Do("wait 0.5");
+        dizzy.Stop();
+        Play.Do("wait 0.5");
+        float x = dizzy.GetChildAt(0).x;
+        Play.Do("wait 0.5");
+        Assert.Equal(x, dizzy.GetChildAt(0).x);
     }
 }

@@ -1,3 +1,4 @@
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -16,5 +17,16 @@ public class StartTests
         Assert.Contains("CharacterTile", game);
         Assert.Contains("FSpeechBubble", game);
         Assert.Contains("\"Welcome\"", game);
+    }
+
+    [Fact]
+    public void EscapeOnTheTitleClosesABubbleWithoutQuitting()
+    {
+        Play.Start();
+        Play.Do("wait 2");
+        ContextualPopupManager.Instance.Show("Hello", 100f, Vector2.zero, null);
+        Play.Do("wait 1.5", "key Escape", "wait 0.1");
+        Assert.False(ContextualPopupManager.Instance.IsABubbleDisplayed());
+        Assert.False(FrameLoop.hasQuit);
     }
 }

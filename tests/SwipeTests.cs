@@ -115,6 +115,26 @@ public class SwipeTests
     }
 
     [Fact]
+    public void AHeroWithMoreThan16AttackMeetsEnemiesSoonerAndFindsFewerWeapons()
+    {
+        Grid grid = Play.GridOf(Play.ToGame());
+        Clear(grid, 0, 0).characterData.attack = 20;
+        Session.kills = 10;
+        MethodInfo resetEnemyCountdown = typeof(Grid).GetMethod("ResetEnemycountDown", Any);
+        MethodInfo regularNewTile = typeof(Grid).GetMethod("GetRegularNewTile", Any);
+        int weapons = 0;
+        for (int i = 0; i < 400; i++)
+        {
+            resetEnemyCountdown.Invoke(grid, new object[] { false, 0 });
+            Assert.InRange(Session.enemyCountdown, 3, 6);
+            Assert.InRange(Session.dangerZoneCountdown, 2, 4);
+            if (regularNewTile.Invoke(grid, null) is AttackTile) weapons++;
+        }
+        // A 9% chance: about 36 weapons; 72 lies six deviations above.
+        Assert.True(weapons < 72, weapons + " weapons");
+    }
+
+    [Fact]
     public void AnItemLevelDoublesItsValueAndAValueShowsTheLowestItemReachingIt()
     {
         Assert.Equal(16, ProgressTile.MergeValue(3));
